@@ -1,0 +1,12 @@
+namespace norviNix
+{
+    /// <summary>
+    /// Menu choices in a battle.
+    /// </summary>
+    public enum eOptions
+    {
+        Options,
+        Attack,
+        Flee
+    }
+}
