@@ -11,6 +11,8 @@ namespace norviNix
     /// </summary>
     class CInfiniteTower : CTowerBase
     {
+        CZombie m_TargetZombie;
+
         public CInfiniteTower(int iUID,
             EntityTemplate tTemplate,
             string sName,

@@ -11,6 +11,8 @@ namespace norviNix
     /// </summary>
     class CMine : CTowerBase
     {
+        CZombie m_TargetZombie;
+
         public CMine(int iUID, 
             EntityTemplate tTemplate, 
             string sName, 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
@@ -34,7 +35,7 @@ namespace norviNix
                     SoundEffect dTempsound = Globe.gContentManager.Load<SoundEffect>(sSoundURL);
                     m_SoundBase.Add(sSoundName, dTempsound);
                 }
-                catch (ContentLoadException)
+                catch (Exception ex) when (ex is ContentLoadException || ex is InvalidCastException)
                 {
                     if (!m_SongBase.ContainsKey(sSoundName))
                     {

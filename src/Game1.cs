@@ -41,6 +41,9 @@ namespace norviNix
 		public Game1()
 		{
 			graphics = new GraphicsDeviceManager(this);
+			// The Xbox 360 back buffer the layout is made for.
+			graphics.PreferredBackBufferWidth = 1280;
+			graphics.PreferredBackBufferHeight = 720;
 			Content.RootDirectory = "Content";
 
 			// Create Guide for achievments.

@@ -121,7 +121,7 @@ namespace norviNix
                                     // Next(3, 4) always returns 3, so every wall uses the same
                                     // tile.
                                     int iRandy = randy.Next(3, 4);
-                                    int iKey = Globe.gEntMan.CreateStaticEnt("Wall", "Wall", vPos, back, new Vector2(iRandy, 0));
+                                    Globe.gEntMan.CreateStaticEnt("Wall", "Wall", vPos, back, new Vector2(iRandy, 0));
 
                                     break;
                                 }

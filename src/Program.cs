@@ -20,6 +20,7 @@ namespace norviNix
         {
             using (Game1 game = new Game1())
             {
+                game.Components.Add(new Stubs.VirtualGamePads(game));
                 game.Run();
             }
         }

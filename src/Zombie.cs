@@ -430,7 +430,7 @@ namespace norviNix
             }
             else
             {
-                if(m_State == CZombie.eState.Harvesting)
+                if(m_State == eState.Harvesting)
                 {
                     GatherResource(gameTime);
                 }
@@ -454,7 +454,7 @@ namespace norviNix
                  if(m_Msg.eType == EMessageType.Msg_Harvest)
                  {
                      m_Owner = m_Msg.iFrom;
-                     m_State = CZombie.eState.Harvesting;
+                     m_State = eState.Harvesting;
                      m_TargetPos = m_Msg.vData;
                      m_TargetUID = m_Msg.iData;
                      // The path is rebuilt as soon as a harvest order arrives, using the newly
