@@ -193,6 +193,29 @@ namespace GameTests
             yield return Tap(PlayerIndex.One, Buttons.A);
         }
 
+        /// <summary>Joins pad One and plays the level from the level select.</summary>
+        public static IEnumerable StartLevel(int level)
+        {
+            yield return Join(PlayerIndex.One);
+            yield return Choose(MainMenu, "Start");
+            yield return WaitForScene(Globe.Scene.LevelSelect);
+            yield return Choose(Field<Menu>(Current, "iLevelSelect"), level.ToString());
+            yield return WaitForScene(Globe.Scene.MainGame);
+            yield return 2;
+        }
+
+        /// <summary>The live entities of a kind.</summary>
+        public static List<T> Entities<T>() where T : CEntity
+        {
+            return Field<Dictionary<int, CEntity>>(Globe.gEntMan, "m_Entitys").Values.OfType<T>().ToList();
+        }
+
+        /// <summary>The grid node of the cell (x, y).</summary>
+        public static CNode Node(int x, int y)
+        {
+            return (CNode)Globe.gEntMan.GetEnt(LevelHolderAndLoader.gMapNodesUID[x + y * Globe.gMapSize]);
+        }
+
         public static Menu MainMenu { get { return Field<Menu>(Current, "iMainMenu"); } }
 
         public static List<string> Entries(Menu menu)
