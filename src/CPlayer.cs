@@ -510,10 +510,10 @@ namespace norviNix
         /// </summary>
         void SellTower()
         {
-            if (Globe.gEntMan.GetEnt(m_HoveringUID) != null)
+            if (m_Hovering && Globe.gEntMan.GetEnt(m_HoveringUID) != null)
             {
-                // If the hovered entity is not a CTowerBase, the cast throws. The stack trace is
-                // then stored in Globe instead of the exception being propagated.
+                // Hovering holds only over one of this player's towers. Should the entity not be a
+                // CTowerBase, the cast throws and the stack trace is stored in Globe instead.
                 try
                 {
                     CTowerBase tTower = (CTowerBase)(Globe.gEntMan.GetEnt(m_HoveringUID));

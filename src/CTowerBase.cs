@@ -252,10 +252,9 @@ namespace norviNix
                         if (m_Message.fData >= m_Template.GetBuildCost(m_Level + 1))
                         {
                             m_Message.eType = EMessageType.Msg_Upgrade;
-                            // Post-increment reads the cost of the old level, not the new level
-                            // tested above. From level 0 with costs {100,150}: 150 is checked, 100
-                            // is charged, and the level becomes 1.
-                            m_Message.fData = m_Template.GetBuildCost(m_Level++);
+                            // The cost of the new level is charged, the one tested above and
+                            // shown as the upgrade cost.
+                            m_Message.fData = m_Template.GetBuildCost(++m_Level);
                             Messanger.kMessanger.SendMessage(m_Message.iFrom, m_Message);
 
                             //Make the tower bigger.

@@ -106,7 +106,7 @@ namespace norviNix
                                     // Every joined player starts on the same Player tile.
                                     for (int p = 0; p < Globe.gNextPlayer; ++p)
                                     {
-                                        string name = "Peter" + p;
+                                        string name = "Player" + p;
                                         Globe.gEntMan.CreatePlayer(eTypes.Player.ToString(), name, vPos, 0.1f, p,
                                             new Vector2(0, 0), iMap);
                                     }

@@ -1,0 +1,171 @@
+using System.Collections;
+using System.IO;
+using System.Linq;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Storage;
+using norviNix;
+using norviNix.Stubs;
+using Buttons = Microsoft.Xna.Framework.Input.Buttons;
+using Xunit;
+using static GameTests.GameHarness;
+
+namespace GameTests
+{
+    public class PlayTests
+    {
+        static Vector2 Cell(int x, int y)
+        {
+            return new Vector2(x * Globe.gGridSize, y * Globe.gGridSize);
+        }
+
+        /// <summary>Holds the pad's stick for as many frames as the cursor needs for one cell.</summary>
+        static IEnumerable Step(PlayerIndex pad, Vector2 direction)
+        {
+            VirtualGamePads.SetLeftStick(pad, direction);
+            yield return 17;
+            VirtualGamePads.SetLeftStick(pad, Vector2.Zero);
+            yield return 4;
+        }
+
+        [Fact]
+        public void TowersArePlacedUpgradedAndSoldForHalf()
+        {
+            Play(Script);
+            IEnumerable Script()
+            {
+                yield return StartLevel(1);
+                CPlayer player = Globe.gPlayers[0];
+                Assert.Equal(505, player.GetCash());
+                yield return Tap(PlayerIndex.One, Buttons.B);
+                Assert.Equal(Globe.Scene.MainGame, Globe.gCurrentState);
+                yield return Step(PlayerIndex.One, Vector2.UnitY);
+                yield return Tap(PlayerIndex.One, Buttons.A);
+                CTowerBase tower = Entities<CTowerBase>().Single();
+                Assert.Equal(Cell(4, 6), tower.GetPosition());
+                Assert.Equal(475, player.GetCash());
+                yield return Tap(PlayerIndex.One, Buttons.Y);
+                Assert.Equal(1, tower.GetLevel());
+                Assert.Equal(425, player.GetCash());
+                yield return Step(PlayerIndex.One, -Vector2.UnitY);
+                yield return Tap(PlayerIndex.One, Buttons.B);
+                Assert.Equal(Globe.Scene.MainGame, Globe.gCurrentState);
+                Assert.Single(Entities<CTowerBase>());
+                Assert.Equal(425, player.GetCash());
+                yield return Step(PlayerIndex.One, Vector2.UnitY);
+                yield return Tap(PlayerIndex.One, Buttons.B);
+                Assert.Empty(Entities<CTowerBase>());
+                Assert.Equal(450, player.GetCash());
+            }
+        }
+
+        [Fact]
+        public void AZombieKilledByATowerPaysItsCashDrop()
+        {
+            Play(Script);
+            IEnumerable Script()
+            {
+                yield return StartLevel(1);
+                CPlayer player = Globe.gPlayers[0];
+                yield return Step(PlayerIndex.One, Vector2.UnitY);
+                yield return Tap(PlayerIndex.One, Buttons.RightShoulder);
+                yield return Tap(PlayerIndex.One, Buttons.RightShoulder);
+                yield return Tap(PlayerIndex.One, Buttons.A);
+                Assert.Equal(205, player.GetCash());
+                yield return Tap(PlayerIndex.One, Buttons.X);
+                yield return WaitFor(() => Entities<CZombie>().Count > 0, "a zombie");
+                CZombie zombie = Entities<CZombie>().First();
+                float drop = Field<ZombieTemplate>(zombie, "m_Template").m_CashDrop;
+                yield return WaitFor(() => Globe.gEntMan.GetEnt(zombie.GetUID()) == null, "the zombie's death", 60 * 30);
+                yield return 2;
+                Assert.True(player.GetCash() >= 205 + drop, "the kill paid nothing");
+            }
+        }
+
+        [Fact]
+        public void ASpentEnemyBaseWinsTheLevelAndSavesWhenPaid()
+        {
+            if (Directory.Exists(StorageDevice.RootFolder))
+            {
+                Directory.Delete(StorageDevice.RootFolder, true);
+            }
+            Guide.IsTrialMode = false;
+            try
+            {
+                Play(Script);
+            }
+            finally
+            {
+                Guide.IsTrialMode = true;
+            }
+            Assert.Contains("<gLevelsUnlocked>2</gLevelsUnlocked>",
+                File.ReadAllText(Path.Combine(StorageDevice.RootFolder, Globe.gSaveFile, Globe.gSaveFileName)));
+            IEnumerable Script()
+            {
+                yield return StartLevel(1);
+                CBase enemyBase = (CBase)Globe.gEntMan.GetEnt(LevelHolderAndLoader.gBaseUIDs.Single());
+                typeof(CBase).GetField("m_Resource", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(enemyBase, 0f);
+                yield return WaitForScene(Globe.Scene.LevelSelect);
+                Assert.Equal(2, Globe.gLevelsUnlocked);
+            }
+        }
+
+        [Fact]
+        public void HarvestedTreesEndTheGameAndStartGoesToTheMenu()
+        {
+            Play(Script);
+            IEnumerable Script()
+            {
+                yield return StartLevel(1);
+                foreach (KeyItem tree in Entities<KeyItem>())
+                {
+                    typeof(KeyItem).GetField("m_ResourceCount", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(tree, 0);
+                }
+                yield return WaitForScene(Globe.Scene.GameOver);
+                Assert.Equal("Game Over\nPress Start", Field<string>(Globe.gSplashScreen, "m_MessageDisplay"));
+                yield return Tap(PlayerIndex.One, Buttons.Start);
+                yield return WaitForScene(Globe.Scene.MainMenu);
+            }
+        }
+
+        [Fact]
+        public void StartPausesWithResumeVolumeAndMenu()
+        {
+            Play(Script);
+            IEnumerable Script()
+            {
+                yield return StartLevel(1);
+                yield return Tap(PlayerIndex.One, Buttons.Start);
+                Assert.Equal(Globe.Scene.Paused, Globe.gCurrentState);
+                yield return Choose(Game1.iSubMenu, "Resume");
+                Assert.Equal(Globe.Scene.MainGame, Globe.gCurrentState);
+                yield return Tap(PlayerIndex.One, Buttons.Start);
+                yield return Choose(Game1.iSubMenu, "Toggle Volume");
+                Assert.Equal(0.9f, Globe.gVolume, 3);
+                yield return Choose(Game1.iSubMenu, "Menu");
+                yield return WaitForScene(Globe.Scene.MainMenu);
+            }
+        }
+
+        [Fact]
+        public void TwoPadsPlayWithACursorEach()
+        {
+            Play(Script);
+            IEnumerable Script()
+            {
+                yield return Join(PlayerIndex.One);
+                yield return Join(PlayerIndex.Two);
+                yield return Choose(MainMenu, "Start");
+                yield return WaitForScene(Globe.Scene.LevelSelect);
+                yield return Choose(Field<Menu>(Current, "iLevelSelect"), "1");
+                yield return WaitForScene(Globe.Scene.MainGame);
+                yield return 2;
+                Assert.NotNull(Globe.gPlayers[0]);
+                Assert.NotNull(Globe.gPlayers[1]);
+                yield return Step(PlayerIndex.Two, Vector2.UnitX);
+                Assert.Equal(Cell(4, 7), Globe.gPlayers[0].GetPosition());
+                Assert.True(Globe.gPlayers[1].GetPosition().X > Cell(4, 7).X + 40);
+            }
+        }
+    }
+}
