@@ -78,11 +78,11 @@ namespace norviNix
                         if (!(Globe.gSaveData.gScore[i] > gWave))
                         {
                             Globe.gSaveData.gScore[i] = gWave;
-                            // The name is taken from the gamer at the same index as the slot; if
-                            // that gamer is null, the slot keeps its old name.
-                            if (Globe.gGamer[i] != null)
+                            // The name is player one's, who played; if that gamer is null, the
+                            // slot keeps its old name.
+                            if (Globe.gGamer[0] != null)
                             {
-                                Globe.gSaveData.gNames[i] = Globe.gGamer[i].Gamertag;
+                                Globe.gSaveData.gNames[i] = Globe.gGamer[0].Gamertag;
                             }
                             break;
                         }
