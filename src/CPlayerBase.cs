@@ -217,8 +217,41 @@ namespace norviNix
                 Globe.gEntMan.RemoveEntity(iUID);
             }
         }
+        /// <summary>
+        /// True while the player's cursor stands within half a tile of the base.
+        /// </summary>
+        private bool PlayerOnBase(int iPlayer)
+        {
+            return Globe.gPlayers[iPlayer] != null && Globe.Distance(Globe.gPlayers[iPlayer].GetPosition(), m_Position) < Globe.gGridSize * 0.5f;
+        }
+
         public override bool Update(GameTime gameTime)
         {
+            for (int iPlayer = 0; iPlayer < Globe.gNextPlayer; iPlayer++)
+            {
+                if (PlayerOnBase(iPlayer))
+                {
+                    SelectVilager(iPlayer);
+                    CreateVilages(iPlayer);
+                    m_LastPadState = GamePad.GetState(Globe.gControllingPlayer[iPlayer]);
+                }
+            }
+
+            // A bought unit reaches the entity manager a frame later; it is ordered once it is
+            // there, and taken off the idle list in a second pass.
+            foreach (int iUID in m_IdelList)
+            {
+                if (Globe.gEntMan.GetEnt(iUID) != null)
+                {
+                    OrderUnits(iUID);
+                    m_IdelRemove.Add(iUID);
+                }
+            }
+            foreach (int iUID in m_IdelRemove)
+            {
+                m_IdelList.Remove(iUID);
+            }
+            m_IdelRemove.Clear();
 
             return base.Update(gameTime);
         }
@@ -226,7 +259,7 @@ namespace norviNix
         private void CreateVilages(int iPlayerUID)
         {           
             // Buys only on the frame A goes from released to pressed, so holding the button buys
-            // once. This relies on m_LastPadState being refreshed elsewhere.
+            // once. Update keeps m_LastPadState after each call.
             if (GamePad.GetState(Globe.gControllingPlayer[iPlayerUID]).Buttons.A == ButtonState.Pressed
                         && m_LastPadState.Buttons.A == ButtonState.Released)
             {
@@ -340,6 +373,15 @@ namespace norviNix
         {
             base.Draw(theSpriteBatch);
 
+            for (int iPlayer = 0; iPlayer < Globe.gNextPlayer; iPlayer++)
+            {
+                if (PlayerOnBase(iPlayer))
+                {
+                    theSpriteBatch.DrawString(Globe.gFont, UnitToBuildString(), new Vector2(m_Position.X + Globe.gGridSize * 0.5f, m_Position.Y),
+                        Color.Gold, 0.0f, new Vector2(0, 0), Globe.gTextSizeSmall, SpriteEffects.None, 0.1f);
+                    break;
+                }
+            }
         }
     }
 }
