@@ -8,6 +8,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Storage;
 using norviNix.Stubs;
@@ -45,6 +46,27 @@ namespace GameTests
         public static void Play(Func<IEnumerable> script)
         {
             Assert.True(Run(script), "the game closed before the script finished");
+        }
+
+        /// <summary>Runs the scripts one game each with the game paid, from an empty storage folder.</summary>
+        public static void PlayPaid(params Func<IEnumerable>[] scripts)
+        {
+            if (Directory.Exists(StorageDevice.RootFolder))
+            {
+                Directory.Delete(StorageDevice.RootFolder, true);
+            }
+            Guide.IsTrialMode = false;
+            try
+            {
+                foreach (Func<IEnumerable> script in scripts)
+                {
+                    Play(script);
+                }
+            }
+            finally
+            {
+                Guide.IsTrialMode = true;
+            }
         }
 
         /// <summary>Runs the script in a new game; tells whether it finished before the game closed.</summary>
@@ -193,15 +215,42 @@ namespace GameTests
             yield return Tap(PlayerIndex.One, Buttons.A);
         }
 
-        /// <summary>Joins pad One and plays the level from the level select.</summary>
-        public static IEnumerable StartLevel(int level)
+        /// <summary>Holds the pad's stick for as many frames as the cursor needs for one cell.</summary>
+        public static IEnumerable Step(PlayerIndex pad, Vector2 direction)
         {
-            yield return Join(PlayerIndex.One);
+            VirtualGamePads.SetLeftStick(pad, direction);
+            yield return 17;
+            VirtualGamePads.SetLeftStick(pad, Vector2.Zero);
+            yield return 4;
+        }
+
+        /// <summary>Joins the pads from One on and plays the level from the level select.</summary>
+        public static IEnumerable StartLevel(int level, int pads = 1)
+        {
+            for (PlayerIndex pad = PlayerIndex.One; (int)pad < pads; pad++)
+            {
+                yield return Join(pad);
+            }
             yield return Choose(MainMenu, "Start");
             yield return WaitForScene(Globe.Scene.LevelSelect);
             yield return Choose(Field<Menu>(Current, "iLevelSelect"), level.ToString());
             yield return WaitForScene(Globe.Scene.MainGame);
             yield return 2;
+        }
+
+        /// <summary>Empties every tree, as harvesting does.</summary>
+        public static void HarvestAllTrees()
+        {
+            foreach (KeyItem tree in Entities<KeyItem>())
+            {
+                SetField(tree, "m_ResourceCount", 0);
+            }
+        }
+
+        /// <summary>The position of the cell (x, y).</summary>
+        public static Vector2 Cell(int x, int y)
+        {
+            return new Vector2(x * Globe.gGridSize, y * Globe.gGridSize);
         }
 
         /// <summary>The live entities of a kind.</summary>
@@ -231,6 +280,11 @@ namespace GameTests
         public static T Field<T>(object owner, string name)
         {
             return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
+        }
+
+        public static void SetField(object owner, string name, object value)
+        {
+            owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(owner, value);
         }
     }
 }

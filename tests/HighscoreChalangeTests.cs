@@ -1,8 +1,6 @@
 using System.Collections;
 using System.IO;
-using System.Reflection;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Storage;
 using norviNix;
 using Buttons = Microsoft.Xna.Framework.Input.Buttons;
@@ -23,10 +21,7 @@ namespace GameTests
             {
                 yield return Tap(PlayerIndex.One, Buttons.X);
             }
-            foreach (KeyItem tree in Entities<KeyItem>())
-            {
-                typeof(KeyItem).GetField("m_ResourceCount", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(tree, 0);
-            }
+            HarvestAllTrees();
             yield return WaitForScene(Globe.Scene.GameOver);
             yield return Tap(PlayerIndex.One, Buttons.Start);
             yield return WaitForScene(Globe.Scene.Highscore);
@@ -35,19 +30,7 @@ namespace GameTests
         [Fact]
         public void EachChallengeWritesItsWaveAndPlayerOneAndShowsTheTable()
         {
-            if (Directory.Exists(StorageDevice.RootFolder))
-            {
-                Directory.Delete(StorageDevice.RootFolder, true);
-            }
-            Guide.IsTrialMode = false;
-            try
-            {
-                Play(Script);
-            }
-            finally
-            {
-                Guide.IsTrialMode = true;
-            }
+            PlayPaid(Script);
             IEnumerable Script()
             {
                 yield return Join(PlayerIndex.One);

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Linq;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.GamerServices;
 using norviNix;
 using Buttons = Microsoft.Xna.Framework.Input.Buttons;
 using Xunit;
@@ -12,11 +11,6 @@ namespace GameTests
 {
     public class LevelTests
     {
-        static Vector2 Cell(int x, int y)
-        {
-            return new Vector2(x * Globe.gGridSize, y * Globe.gGridSize);
-        }
-
         [Fact]
         public void LevelOneStandsAsItsMapSays()
         {
@@ -63,15 +57,7 @@ namespace GameTests
         [Fact]
         public void PaidHighscoreChalangeLoadsTheChallengeMap()
         {
-            Guide.IsTrialMode = false;
-            try
-            {
-                Play(Script);
-            }
-            finally
-            {
-                Guide.IsTrialMode = true;
-            }
+            PlayPaid(Script);
             IEnumerable Script()
             {
                 yield return Join(PlayerIndex.One);

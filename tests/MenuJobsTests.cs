@@ -186,20 +186,7 @@ namespace GameTests
         [Fact]
         public void PaidSavesTheSkinAndReadsItBackWhenTheDeviceIsPicked()
         {
-            if (Directory.Exists(StorageDevice.RootFolder))
-            {
-                Directory.Delete(StorageDevice.RootFolder, true);
-            }
-            Guide.IsTrialMode = false;
-            try
-            {
-                Play(Save);
-                Play(Load);
-            }
-            finally
-            {
-                Guide.IsTrialMode = true;
-            }
+            PlayPaid(Save, Load);
             IEnumerable Save()
             {
                 yield return Join(PlayerIndex.One);

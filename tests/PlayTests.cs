@@ -2,10 +2,8 @@ using System.Collections;
 using System.IO;
 using System.Linq;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Storage;
 using norviNix;
-using norviNix.Stubs;
 using Buttons = Microsoft.Xna.Framework.Input.Buttons;
 using Xunit;
 using static GameTests.GameHarness;
@@ -14,20 +12,6 @@ namespace GameTests
 {
     public class PlayTests
     {
-        static Vector2 Cell(int x, int y)
-        {
-            return new Vector2(x * Globe.gGridSize, y * Globe.gGridSize);
-        }
-
-        /// <summary>Holds the pad's stick for as many frames as the cursor needs for one cell.</summary>
-        static IEnumerable Step(PlayerIndex pad, Vector2 direction)
-        {
-            VirtualGamePads.SetLeftStick(pad, direction);
-            yield return 17;
-            VirtualGamePads.SetLeftStick(pad, Vector2.Zero);
-            yield return 4;
-        }
-
         [Fact]
         public void TowersArePlacedUpgradedAndSoldForHalf()
         {
@@ -85,26 +69,14 @@ namespace GameTests
         [Fact]
         public void ASpentEnemyBaseWinsTheLevelAndSavesWhenPaid()
         {
-            if (Directory.Exists(StorageDevice.RootFolder))
-            {
-                Directory.Delete(StorageDevice.RootFolder, true);
-            }
-            Guide.IsTrialMode = false;
-            try
-            {
-                Play(Script);
-            }
-            finally
-            {
-                Guide.IsTrialMode = true;
-            }
+            PlayPaid(Script);
             Assert.Contains("<gLevelsUnlocked>2</gLevelsUnlocked>",
                 File.ReadAllText(Path.Combine(StorageDevice.RootFolder, Globe.gSaveFile, Globe.gSaveFileName)));
             IEnumerable Script()
             {
                 yield return StartLevel(1);
                 CBase enemyBase = (CBase)Globe.gEntMan.GetEnt(LevelHolderAndLoader.gBaseUIDs.Single());
-                typeof(CBase).GetField("m_Resource", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(enemyBase, 0f);
+                SetField(enemyBase, "m_Resource", 0f);
                 yield return WaitForScene(Globe.Scene.LevelSelect);
                 Assert.Equal(2, Globe.gLevelsUnlocked);
             }
@@ -117,10 +89,7 @@ namespace GameTests
             IEnumerable Script()
             {
                 yield return StartLevel(1);
-                foreach (KeyItem tree in Entities<KeyItem>())
-                {
-                    typeof(KeyItem).GetField("m_ResourceCount", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(tree, 0);
-                }
+                HarvestAllTrees();
                 yield return WaitForScene(Globe.Scene.GameOver);
                 Assert.Equal("Game Over\nPress Start", Field<string>(Globe.gSplashScreen, "m_MessageDisplay"));
                 yield return Tap(PlayerIndex.One, Buttons.Start);
@@ -153,13 +122,7 @@ namespace GameTests
             Play(Script);
             IEnumerable Script()
             {
-                yield return Join(PlayerIndex.One);
-                yield return Join(PlayerIndex.Two);
-                yield return Choose(MainMenu, "Start");
-                yield return WaitForScene(Globe.Scene.LevelSelect);
-                yield return Choose(Field<Menu>(Current, "iLevelSelect"), "1");
-                yield return WaitForScene(Globe.Scene.MainGame);
-                yield return 2;
+                yield return StartLevel(1, 2);
                 Assert.NotNull(Globe.gPlayers[0]);
                 Assert.NotNull(Globe.gPlayers[1]);
                 yield return Step(PlayerIndex.Two, Vector2.UnitX);

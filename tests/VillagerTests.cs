@@ -1,9 +1,7 @@
 using System.Collections;
 using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using norviNix;
-using norviNix.Stubs;
 using Buttons = Microsoft.Xna.Framework.Input.Buttons;
 using Xunit;
 using static GameTests.GameHarness;
@@ -16,10 +14,7 @@ namespace GameTests
         static IEnumerable StandOnPlayerBase()
         {
             yield return StartLevel(1);
-            VirtualGamePads.SetLeftStick(PlayerIndex.One, -Vector2.UnitY);
-            yield return 17;
-            VirtualGamePads.SetLeftStick(PlayerIndex.One, Vector2.Zero);
-            yield return 4;
+            yield return Step(PlayerIndex.One, -Vector2.UnitY);
         }
 
         [Fact]
@@ -49,7 +44,7 @@ namespace GameTests
                 yield return Tap(PlayerIndex.One, Buttons.DPadUp);
                 yield return Tap(PlayerIndex.One, Buttons.A);
                 CThief thief = Entities<CThief>().Single();
-                typeof(CEntity).GetField("m_Position", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(thief, enemyBase.GetPosition());
+                SetField(thief, "m_Position", enemyBase.GetPosition());
                 yield return 3;
                 Assert.Empty(Entities<CThief>());
                 Assert.Equal(500 - 75, enemyBase.GetResources());
