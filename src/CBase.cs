@@ -31,6 +31,8 @@ namespace norviNix
         private float m_ZombieExtraHP = 0.0f;
         private bool m_BeginWave;
         private bool m_InfiniteResources = false;
+        // Set once this base has been taken off the global enemy base count.
+        private bool m_Spent = false;
 
         public string GetWaveAndExtraHP()
         {
@@ -334,9 +336,10 @@ namespace norviNix
             }
 
             //If the base isn't inuse and has no more resources
-            //Decrease the enemy base count
-            if (m_Resource < m_Template.m_Zombies[0].GetBuildCost() && m_IdelList.Count <= 0 && m_UnitUIDS.Count <= 0)
+            //Decrease the enemy base count, once
+            if (!m_Spent && m_Resource < m_Template.m_Zombies[0].GetBuildCost() && m_IdelList.Count <= 0 && m_UnitUIDS.Count <= 0)
             {
+                m_Spent = true;
                 Globe.DecreaseEnemyBaseCount();
             }
 
@@ -403,8 +406,9 @@ namespace norviNix
 
                 if(m_Msg.eType == EMessageType.Msg_SendNextWave)
                 {
-                    if (m_Resource <= 0f && m_UnitUIDS.Count <= 0)
+                    if (!m_Spent && m_Resource <= 0f && m_UnitUIDS.Count <= 0)
                     {
+                        m_Spent = true;
                         Globe.DecreaseEnemyBaseCount();
                     }
 

@@ -36,8 +36,9 @@ namespace norviNix
                 m_ResourceBlackBoard[eKey] = vData;
             }
             // Drops entries whose entity no longer exists in Globe.gEntMan, so GetBestResource
-            // never returns a dead id. Runs on every add.
-            for(int i=0; i<m_ResourceBlackBoard.Count(); i++)
+            // never returns a dead id. Runs on every add, from the last entry back, so a removal
+            // shifts no entry that is still to be checked.
+            for(int i=m_ResourceBlackBoard.Count()-1; i>=0; i--)
             {
                 if (Globe.gEntMan.GetEnt(m_ResourceBlackBoard.ElementAt(i).Key) == null )
                 {
@@ -69,7 +70,7 @@ namespace norviNix
             }
             // Prunes the resource map, not the hit map, so hit totals persist until removed or
             // cleared.
-            for (int i = 0; i < m_ResourceBlackBoard.Count(); i++)
+            for (int i = m_ResourceBlackBoard.Count() - 1; i >= 0; i--)
             {
                 if (Globe.gEntMan.GetEnt(m_ResourceBlackBoard.ElementAt(i).Key) == null)
                 {

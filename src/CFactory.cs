@@ -43,8 +43,12 @@ namespace norviNix
             foreach (int i in LevelHolderAndLoader.gBaseUIDs)
             {
                 m_EnemyBase = (CBase)Globe.gEntMan.GetEnt(i);
-                // Only the last base's unit list survives the loop.
+                // The first base with units out is kept.
                 m_EnemyBase.GetUnitUIDs(ref m_EnemyUnitUIDS);
+                if (m_EnemyUnitUIDS.Count > 0)
+                {
+                    break;
+                }
             }
             if (m_EnemyUnitUIDS.Count>0)
             {

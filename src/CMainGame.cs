@@ -62,7 +62,9 @@ namespace norviNix
                     Globe.gCurrentState = Globe.Scene.LevelSelect;
                 }                
             }
-            if (iCountPlayers == Globe.gNextPlayer)
+            // Only a game still in play is lost: a level won on this frame has left it already.
+            if (iCountPlayers == Globe.gNextPlayer &&
+                (Globe.gCurrentState == Globe.Scene.MainGame || Globe.gCurrentState == Globe.Scene.HighscoreChalange))
             {
                 if (Globe.gCurrentState == Globe.Scene.MainGame)
                 {
@@ -71,12 +73,17 @@ namespace norviNix
                 else if (Globe.gCurrentState == Globe.Scene.HighscoreChalange)
                 {
                     // Writes gWave into the first of the 10 slots whose score is not greater than
-                    // it, overwriting that slot rather than shifting lower entries down. If every
-                    // slot is higher, nothing is recorded.
+                    // it, shifting that slot and the ones below it down one; the last drops off.
+                    // If every slot is higher, nothing is recorded.
                     for (int i = 0; i < 10; i++)
                     {
                         if (!(Globe.gSaveData.gScore[i] > gWave))
                         {
+                            for (int j = 9; j > i; j--)
+                            {
+                                Globe.gSaveData.gScore[j] = Globe.gSaveData.gScore[j - 1];
+                                Globe.gSaveData.gNames[j] = Globe.gSaveData.gNames[j - 1];
+                            }
                             Globe.gSaveData.gScore[i] = gWave;
                             // The name is player one's, who played; if that gamer is null, the
                             // slot keeps its old name.

@@ -144,7 +144,11 @@ namespace norviNix
                     {
                         Globe.gBlackBoard.AddToResourceBlackBoard(POI, new Vector2((float)-keytemp.GetResourceCount(), Globe.Distance(keytemp.GetPosition(), m_Position)));
                     }
-                    
+                    else
+                    {
+                        Globe.gBlackBoard.RemoveFromResourceBlackBoard(POI);
+                    }
+
                 }
                 else 
                 {
@@ -152,7 +156,7 @@ namespace norviNix
                 }                
             }
             // m_TempEnt may still be null if the blackboard has no best resource; OrderUnits
-            // checks for that.
+            // checks for that before it sends a healer.
             m_TempEnt = Globe.gEntMan.GetEnt(Globe.gBlackBoard.GetBestResource());
         }
         /// <summary>
@@ -167,7 +171,8 @@ namespace norviNix
             {
                 BestPOI();
                 
-                if (m_TempEnt != null)
+                // A thief needs no resource, only a base to steal from.
+                if (m_TempEnt != null || m_Vilages[iUID].GetVilagerType() == Vilages.BasicTheif)
                 {
                     m_Msg.iFrom = GetUID();
 

@@ -53,6 +53,24 @@ namespace GameTests
         }
 
         [Fact]
+        public void TheBlackBoardDropsEveryResourceThatIsGone()
+        {
+            Play(Script);
+            IEnumerable Script()
+            {
+                yield return StartLevel(1);
+                foreach (int tree in LevelHolderAndLoader.gResourceUIDs)
+                {
+                    Globe.gBlackBoard.AddToResourceBlackBoard(tree, new Vector2(9, 0));
+                    Globe.gEntMan.RemoveEntity(tree);
+                }
+                yield return 2;
+                Globe.gBlackBoard.AddToResourceBlackBoard(Globe.gPlayerBaseHash, Vector2.Zero);
+                Assert.Equal(Globe.gPlayerBaseHash, Globe.gBlackBoard.GetBestResource());
+            }
+        }
+
+        [Fact]
         public void AHealerWalksToATreeAndRaisesItsCount()
         {
             Play(Script);
