@@ -121,13 +121,12 @@ namespace norviNix
                     {
                         if (Globe.Distance(m_TargetZombie.GetPosition(), m_Position) < m_Template.GetRange(0))
                         {
-                            // A zombie already burnt or frozen by this tower's effect ends the
-                            // scan of that base, so later zombies of that base are skipped this
-                            // frame.
+                            // A zombie already burnt or frozen by this tower's effect is passed
+                            // over for the next zombie of that base.
                             if (m_TargetZombie.GetBurnt() && m_Template.GetBurns() || 
                                 m_TargetZombie.GetFrozen() && m_Template.GetFreezes())
                             {
-                                break;
+                                continue;
                             }
 
                             bool bSkip = false;
@@ -198,6 +197,8 @@ namespace norviNix
                             SpriteEffects.None,
                             0.2f);
                         m_CurrentSprite.Y = 1f;
+                        // A player further on in the array does not reset the marker.
+                        break;
                     }
                     else { m_CurrentSprite.Y = 0f; }
                 }

@@ -99,10 +99,7 @@ namespace norviNix
         /// </summary>
         public bool GetTowerPassiveType()
         {
-            // ElementAt walks the dictionary in enumeration order. The enum value is therefore
-            // used as a position, not as a key.
-            int i = (int)m_CurrentSentry;
-            return m_Towers.ElementAt(i).Value.GetAgresive();
+            return m_Towers[m_CurrentSentry].GetAgresive();
         }
 
         /// <summary>
@@ -129,7 +126,7 @@ namespace norviNix
             tSniperTower.SetSpritePos(TowerSpritePos.Sniper);
             tSniperTower.SetDamage(5f, 8f, 10f, 14f, 28f);
             tSniperTower.SetCost(150, 205, 350, 500, 1200);
-            tSniperTower.SetRange(m_GridSize + 50, m_GridSize + 70, m_GridSize + 80, m_GridSize + 85, m_GridSize + 10);
+            tSniperTower.SetRange(m_GridSize + 50, m_GridSize + 70, m_GridSize + 80, m_GridSize + 85, m_GridSize + 100);
             tSniperTower.SetRateOfFire(TimeSpan.FromSeconds(3), TimeSpan.FromSeconds(3.0), TimeSpan.FromSeconds(2.8f), TimeSpan.FromSeconds(2.8f), TimeSpan.FromSeconds(2.7f));
             m_Towers.Add(TowerSpritePos.Sniper, tSniperTower);
 
@@ -506,7 +503,7 @@ namespace norviNix
 
         /// <summary>
         /// This sells the tower the cursor is hovering over and refunds its sale price. The node
-        /// cleared is the one under the snapped cursor position.
+        /// cleared is the one under the tower.
         /// </summary>
         void SellTower()
         {
@@ -519,7 +516,7 @@ namespace norviNix
                     CTowerBase tTower = (CTowerBase)(Globe.gEntMan.GetEnt(m_HoveringUID));
 
 
-                    int iHashNum = Globe.Hash(m_Position);
+                    int iHashNum = Globe.Hash(tTower.GetPosition());
                     int iNodeUID = LevelHolderAndLoader.gMapNodesUID[iHashNum];
                     CNode tNode = (CNode)(Globe.gEntMan.GetEnt(iNodeUID));
                     if (tTower != null)
@@ -568,11 +565,10 @@ namespace norviNix
         string TowerDetails()
         {
             string sOut = "";
-            int i = (int)m_CurrentSentry;
             CTowerDetails tDetails;
-            if (m_Towers.ElementAt(i).Value != null)
+            if (m_Towers[m_CurrentSentry] != null)
             {
-                tDetails = m_Towers.ElementAt(i).Value;
+                tDetails = m_Towers[m_CurrentSentry];
                 if (tDetails.GetTowerType() == TowerType.Shooter)
                 {
                     sOut += tDetails.m_Name +

@@ -108,10 +108,9 @@ namespace norviNix
                         //Skip this fire check if the zombie is already burning, and we're firing burnables, same for freezing.
                         if(theZombie.GetBurnt() && m_Template.GetBurns() || theZombie.GetFrozen() && m_Template.GetFreezes())
                         {
-                            // Leaves the zombie list for this base at the first zombie in range
-                            // that is already affected, so zombies further on in the list are not
-                            // checked by this base.
-                            break;
+                            // Moves on to the next zombie of this base, so an affected zombie
+                            // does not shield the ones further on in the list.
+                            continue;
                         }
 
                         //This is so it doesen't play 2 sounds, if the tower can burn and freeze
@@ -330,12 +329,12 @@ namespace norviNix
                         {
                             m_CurrentSprite.Y = 0.0f;
                         }
+                        // A player further on in the array does not reset the row this one set.
+                        break;
                     }
                     else
 
                     {
-                        // With two players, the second one in the array decides the row, because
-                        // it runs last.
                         m_CurrentSprite.Y = 0.0f;
                     }
                 }

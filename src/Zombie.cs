@@ -205,18 +205,21 @@ namespace norviNix
             
             
             float distance = diffX*diffX+diffY*diffY;
-            // When the zombie stands exactly on the target the distance is 0 and the division
-            // gives NaN, so the rotation can become NaN.
+            // When the zombie stands exactly on the target there is no direction to face, and it
+            // keeps its rotation.
             distance = (float)Math.Sqrt(distance);
             diffX = m_Position.X - m_TargetPos.X;
             diffY = m_Position.Y - m_TargetPos.Y;
             
-            diffX /= distance;
-            diffY /= distance;
+            if (distance > 0)
+            {
+                diffX /= distance;
+                diffY /= distance;
 
-            float radians = (float)Math.Atan2(-diffX, diffY);
+                float radians = (float)Math.Atan2(-diffX, diffY);
 
-            m_Rotation = radians;
+                m_Rotation = radians;
+            }
 
                 if(m_Path.Count > 0)
                 {
@@ -372,7 +375,11 @@ namespace norviNix
 
             if(m_Frozen == true)
             {                
-                m_ElementTicker -= gameTime.ElapsedGameTime;
+                // The shared ticker is counted down once a frame, by the burn above if it ran.
+                if(m_Burnt == false)
+                {
+                    m_ElementTicker -= gameTime.ElapsedGameTime;
+                }
                 m_Speed = 0;
 
                 if(m_ElementTicker <= TimeSpan.Zero)
@@ -489,18 +496,24 @@ namespace norviNix
 
                      if(m_Template.m_Resistance <= 0)
                     {
+                        // A second freeze while already frozen keeps the speed saved by the
+                        // first, not the current speed of 0.
+                        if(m_Frozen == false)
+                        {
+                            m_FrozeTSpeed = m_Speed;
+                        }
                         m_Frozen = true;
-                        // A second freeze while already frozen saves the current speed of 0, so
-                        // the zombie would stay at 0 when the freeze ends.
-                        m_FrozeTSpeed = m_Speed;
                         m_ElementTicker = m_Msg.tTimeData;
                     }
                     else
                     {
                         if(Globe.gRandy.Next(0,100) > m_Template.m_Resistance)
                         {
+                            if(m_Frozen == false)
+                            {
+                                m_FrozeTSpeed = m_Speed;
+                            }
                             m_Frozen = true;                            
-                            m_FrozeTSpeed = m_Speed;
                             m_ElementTicker = m_Msg.tTimeData;                            
                          }
                      }  
