@@ -280,10 +280,10 @@ namespace norviNix
         public static int Hash(Vector2 Pos)
         {
             //Clamp it between min and max (to ensure no negatives)
-            int x = Math.Min(Math.Max( (int)(Pos.X / gGridSize),0),gMapSize);
-            int y = Math.Min(Math.Max((int)(Pos.Y / gGridSize),0),gMapSize);
+            int x = Math.Min(Math.Max( (int)(Pos.X / gGridSize),0),gMapSize - 1);
+            int y = Math.Min(Math.Max((int)(Pos.Y / gGridSize),0),gMapSize - 1);
 
-            // With gMapSize 0, every position hashes to 0.
+            // With gMapSize 0 there is no cell, and every position hashes to -1.
             int hash = x + y * gMapSize;
 
             return hash;

@@ -61,11 +61,11 @@ namespace norviNix
                 iCount ++;
                 //left
                 Vector2 SetSpot = new Vector2(x, y - iCount);
-                if (SetSpot.Y > 0)
+                if (SetSpot.Y >= 0)
                     temp[(int)SetSpot.X, (int)SetSpot.Y] += FloatLoop;
                 //right
                 SetSpot = new Vector2(x + iCount, y - iCount);
-                if (SetSpot.X < Globe.gMapSize && SetSpot.Y > 0)
+                if (SetSpot.X < Globe.gMapSize && SetSpot.Y >= 0)
                     temp[(int)SetSpot.X, (int)SetSpot.Y] += FloatLoop;
                 //up
                 SetSpot = new Vector2(x + iCount, y);
@@ -81,15 +81,15 @@ namespace norviNix
                     temp[(int)SetSpot.X, (int)SetSpot.Y] += FloatLoop;
                 //se
                 SetSpot = new Vector2(x - iCount, y + iCount);
-                if (SetSpot.X > 0 && SetSpot.Y < Globe.gMapSize)
+                if (SetSpot.X >= 0 && SetSpot.Y < Globe.gMapSize)
                     temp[(int)SetSpot.X, (int)SetSpot.Y] += FloatLoop;
                 //nor
                 SetSpot = new Vector2(x - iCount, y);
-                if (SetSpot.X > 0)
+                if (SetSpot.X >= 0)
                     temp[(int)SetSpot.X, (int)SetSpot.Y] += FloatLoop;
                 //sw
                 SetSpot = new Vector2(x - iCount, y - iCount);
-                if (SetSpot.X > 0 && SetSpot.Y > 0)
+                if (SetSpot.X >= 0 && SetSpot.Y >= 0)
                     temp[(int)SetSpot.X, (int)SetSpot.Y] += FloatLoop;
                 
 

@@ -105,10 +105,11 @@ namespace norviNix
         /// </summary>
         public bool LoadMap(string sMap, ref int[,] rMap)
         {
+            StreamReader F2 = null;
             try
             {
                 string sPath = Game1.fullPath + @"/Maps/" +sMap+".txt";
-                StreamReader F2 = new StreamReader(sPath);
+                F2 = new StreamReader(sPath);
                 // All of the arrays below are sized from this value, so it has to come before
                 // them.
                 Globe.gMapSize = Convert.ToInt32(F2.ReadLine());
@@ -190,7 +191,7 @@ namespace norviNix
 
                         }
                         // A non-numeric token throws FormatException, and the catch clause does
-                        // not handle it.
+                        // not handle it; the finally clause still closes the file.
                         int isWord = Convert.ToInt32(sWord);
                         gMapTranTable[iLineCount, iElementCounter] = isWord;
                         sWord = "";
@@ -210,6 +211,14 @@ namespace norviNix
                
 
                 return false;
+            }
+            finally
+            {
+                // Also closes a file whose reading threw.
+                if (F2 != null)
+                {
+                    F2.Close();
+                }
             }
 
 
