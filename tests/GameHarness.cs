@@ -76,6 +76,9 @@ namespace GameTests
             {
                 ResetGlobe();
                 VirtualGamePads.ReleaseAll();
+                // One update a tick: a game running behind would catch up with several updates
+                // between two reads of SDL's events, and a tap held for a few of them goes unseen.
+                game.MaxElapsedTime = game.TargetElapsedTime;
                 game.Components.Add(new VirtualGamePads(game));
                 ScriptRunner runner = new ScriptRunner(game, script());
                 game.Components.Add(runner);
