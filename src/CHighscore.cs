@@ -95,6 +95,9 @@ namespace norviNix
             {
                 i.Update(UpdateTime);
             }
+
+            // Kept for the next frame's press edge.
+            m_LastGamePadState = GamePad.GetState(Globe.gControllingPlayer[0]);
         }
 
         public void Draw(SpriteBatch theSpriteBatch)

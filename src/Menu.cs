@@ -32,7 +32,7 @@ namespace norviNix
 
         Texture2D m_ButtonOnTexture=null, m_ButtonOffTexture=null;
 
-        GamePadState m_LastGamePadState;
+        GamePadState[] m_LastGamePadState = new GamePadState[2];
         public Vector2 GetCurrentPos()
         {
             return m_Buttons[m_Selected].s_ButtonPos;
@@ -119,23 +119,21 @@ namespace norviNix
         /// </summary>
         public void Update(GameTime UpdateTime, Func<string, bool> Command)
         {
-            
+            // The repeat timer runs down once a frame, however many pads are signed in.
+            m_MenuTick -= UpdateTime.ElapsedGameTime;
             for(int i=0; i<2; i++)
             {
-                // One shared previous state serves both pads, so edge detection compares against
-                // whichever pad was processed last.
+                // Each pad keeps its own previous state, so edge detection compares a pad with
+                // itself.
                 m_CurrentState = GamePad.GetState(Globe.gControllingPlayer[i]);
                 if (Globe.gGamer[i] != null)
                 {
-                    // The repeat timer runs down once per signed-in pad, so with two players it
-                    // counts down twice as fast.
-                    m_MenuTick -= UpdateTime.ElapsedGameTime;
 
 
 
 
                     if (m_CurrentState.Buttons.A == ButtonState.Pressed
-                        && m_LastGamePadState.Buttons.A == ButtonState.Released)
+                        && m_LastGamePadState[i].Buttons.A == ButtonState.Released)
                     {
                         // The confirm sound plays only when Command reports that it handled the
                         // entry.
@@ -145,7 +143,7 @@ namespace norviNix
                         }
                     }
                     if (m_CurrentState.Buttons.B == ButtonState.Pressed
-                        && m_LastGamePadState.Buttons.B == ButtonState.Released)
+                        && m_LastGamePadState[i].Buttons.B == ButtonState.Released)
                     {
                         if (Command("Back"))
                         {
@@ -157,7 +155,7 @@ namespace norviNix
                     // press, with no delay.
                     if ((m_MoveControl.Y > 0 && m_MenuTick <= TimeSpan.Zero)
                         || (GamePad.GetState(Globe.gControllingPlayer[i]).DPad.Up == ButtonState.Pressed
-                        && m_LastGamePadState.DPad.Up == ButtonState.Released))
+                        && m_LastGamePadState[i].DPad.Up == ButtonState.Released))
                     {
                         // Stays at the ends instead of wrapping; the timer is still reset.
                         if (m_Selected > 0)
@@ -170,7 +168,7 @@ namespace norviNix
                     }
                     if ((m_MoveControl.Y < 0 && m_MenuTick <= TimeSpan.Zero
                         || (GamePad.GetState(Globe.gControllingPlayer[i]).DPad.Down == ButtonState.Pressed
-                        && m_LastGamePadState.DPad.Down == ButtonState.Released)))
+                        && m_LastGamePadState[i].DPad.Down == ButtonState.Released)))
                     {
                         if (m_Selected < m_Buttons.Count-1)
                         {
@@ -182,7 +180,7 @@ namespace norviNix
                     }
                     // Must run after all checks so the next frame sees this frame's buttons as the
                     // previous state.
-                    m_LastGamePadState = m_CurrentState;
+                    m_LastGamePadState[i] = m_CurrentState;
                 }
             }
 

@@ -237,6 +237,10 @@ namespace GameTests
                 yield return Step(PlayerIndex.Two, Vector2.UnitX);
                 Assert.Equal(Cell(4, 7), Globe.gPlayers[0].GetPosition());
                 Assert.True(Globe.gPlayers[1].GetPosition().X > Cell(4, 7).X + 40);
+                // A held button is one press in the menus, with the other pad idle.
+                yield return Tap(PlayerIndex.One, Buttons.Start);
+                yield return Choose(Game1.iSubMenu, "Toggle Volume");
+                Assert.Equal(0.9f, Globe.gVolume, 3);
             }
         }
     }

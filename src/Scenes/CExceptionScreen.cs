@@ -46,6 +46,9 @@ namespace norviNix.Scenes
                 // The flag is cleared after the menu transition is requested.
                 Globe.gExceptionThrown = false;
             }
+
+            // Kept for the next frame's press edge.
+            m_LastGamePadState = GamePad.GetState(Globe.gControllingPlayer[0]);
         }
 
         public void Draw(SpriteBatch theSpriteBatch)
