@@ -58,12 +58,12 @@ namespace norviNix
 
 
             // Wraps to the opposite edge. A position of exactly 0 counts as off-screen and jumps
-            // to the far edge.
+            // to the far edge, unless the ship has just wrapped there from the far edge.
             if (m_Position.X >= Globe.gScreenSize.X)
             {
                 m_Position = new Vector2(0, m_Position.Y);
             }
-            if (m_Position.X <= 0)
+            else if (m_Position.X <= 0)
             {
                 m_Position = new Vector2(Globe.gScreenSize.X, m_Position.Y);
             }
@@ -71,7 +71,7 @@ namespace norviNix
             {
                 m_Position = new Vector2(m_Position.X, 0);
             }
-            if (m_Position.Y <= 0)
+            else if (m_Position.Y <= 0)
             {
                 m_Position = new Vector2(m_Position.X, Globe.gScreenSize.Y);
             }

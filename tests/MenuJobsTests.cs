@@ -131,6 +131,24 @@ namespace GameTests
         }
 
         [Fact]
+        public void AHighscoreShipFlyingOffTheRightEdgeComesInOnTheLeft()
+        {
+            Play(Script);
+            IEnumerable Script()
+            {
+                yield return Join(PlayerIndex.One);
+                yield return Choose(MainMenu, "Highscore");
+                yield return WaitForScene(Globe.Scene.Highscore);
+                yield return 2;
+                CLittleShip ship = Field<CLittleShip[]>(Field<CHighscore>(Current, "Highscore"), "m_Ships")[0];
+                SetField(ship, "m_Position", new Vector2(Globe.gScreenSize.X - 1, 300));
+                SetField(ship, "m_MovingVector", new Vector2(20, 0));
+                yield return 3;
+                Assert.InRange(Field<Vector2>(ship, "m_Position").X, 0, Globe.gScreenSize.X / 2);
+            }
+        }
+
+        [Fact]
         public void PurchaseSellsNothingAndTheGameStaysInTrial()
         {
             Play(Script);
