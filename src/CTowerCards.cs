@@ -44,8 +44,8 @@ namespace norviNix
             // for handling elsewhere, and loading carries on with the next card.
             try
             {
-                // The reader is not closed here; it is left open until it is collected.
-                StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "KineticTower.txt");
+                // The reader is closed when the try block is left, also when reading throws.
+                using StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "KineticTower.txt");
                 string sTempTxtHold = "";
                 while (!(sFileTextReader.EndOfStream))
                 {
@@ -54,21 +54,22 @@ namespace norviNix
                     sTempTxtHold += sFileTextReader.ReadLine();
                     sTempTxtHold += "\n";
                 }
-                // The text is added only after the whole file has been read, so m_CardString stays
-                // in the same order as m_Cards unless a read fails.
+                // The text is added only after the whole file has been read; a failed read adds its
+                // error message instead, so m_CardString stays in the same order as m_Cards.
                 m_CardString.Add(sTempTxtHold);
             }
             catch (Exception ex)
             {
                 Globe.gExceptionThrown = true;
                 Globe.gExceptionString = ex.StackTrace;
+                m_CardString.Add(ex.Message);
             }
 
             // Minigun
             m_Cards.Add(Globe.gContentManager.Load<Texture2D>("Towers/Minigun"));
             try
             {
-                StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "Minigun.txt");
+                using StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "Minigun.txt");
                 string sTempTxtHold = "";
                 while (!(sFileTextReader.EndOfStream))
                 {
@@ -81,13 +82,14 @@ namespace norviNix
             {
                 Globe.gExceptionThrown = true;
                 Globe.gExceptionString = ex.StackTrace;
+                m_CardString.Add(ex.Message);
             }
 
             // Sniper
             m_Cards.Add(Globe.gContentManager.Load<Texture2D>("Towers/Sniper"));
             try
             {
-                StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "Sniper.txt");
+                using StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "Sniper.txt");
                 string sTempTxtHold = "";
                 while (!(sFileTextReader.EndOfStream))
                 {
@@ -100,6 +102,7 @@ namespace norviNix
             {
                 Globe.gExceptionThrown = true;
                 Globe.gExceptionString = ex.StackTrace;
+                m_CardString.Add(ex.Message);
             }
 
 
@@ -107,7 +110,7 @@ namespace norviNix
             m_Cards.Add(Globe.gContentManager.Load<Texture2D>("Towers/Plasma"));
             try
             {
-                StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "Plasma.txt");
+                using StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "Plasma.txt");
                 string sTempTxtHold = "";
                 while (!(sFileTextReader.EndOfStream))
                 {
@@ -120,13 +123,14 @@ namespace norviNix
             {
                 Globe.gExceptionThrown = true;
                 Globe.gExceptionString = ex.StackTrace;
+                m_CardString.Add(ex.Message);
             }
 
             // RailGun
             m_Cards.Add(Globe.gContentManager.Load<Texture2D>("Towers/RailGun"));
             try
             {
-                StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "RailGun.txt");
+                using StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "RailGun.txt");
                 string sTempTxtHold = "";
                 while (!(sFileTextReader.EndOfStream))
                 {
@@ -139,13 +143,14 @@ namespace norviNix
             {
                 Globe.gExceptionThrown = true;
                 Globe.gExceptionString = ex.StackTrace;
+                m_CardString.Add(ex.Message);
             }
 
             // Factory
             m_Cards.Add(Globe.gContentManager.Load<Texture2D>("Towers/Factory"));
             try
             {
-                StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "Factory.txt");
+                using StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "Factory.txt");
                 string sTempTxtHold = "";
                 while (!(sFileTextReader.EndOfStream))
                 {
@@ -158,13 +163,14 @@ namespace norviNix
             {
                 Globe.gExceptionThrown = true;
                 Globe.gExceptionString = ex.StackTrace;
+                m_CardString.Add(ex.Message);
             }
 
             // Mine
             m_Cards.Add(Globe.gContentManager.Load<Texture2D>("Towers/Mine"));
             try
             {
-                StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "Mine.txt");
+                using StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "Mine.txt");
                 string sTempTxtHold = "";
                 while (!(sFileTextReader.EndOfStream))
                 {
@@ -177,13 +183,14 @@ namespace norviNix
             {
                 Globe.gExceptionThrown = true;
                 Globe.gExceptionString = ex.StackTrace;
+                m_CardString.Add(ex.Message);
             }
 
             // FlameMine
             m_Cards.Add(Globe.gContentManager.Load<Texture2D>("Towers/FlameMine"));
             try
             {
-                StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "FlameMine.txt");
+                using StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "FlameMine.txt");
                 string sTempTxtHold = "";
                 while (!(sFileTextReader.EndOfStream))
                 {
@@ -196,13 +203,14 @@ namespace norviNix
             {
                 Globe.gExceptionThrown = true;
                 Globe.gExceptionString = ex.StackTrace;
+                m_CardString.Add(ex.Message);
             }
 
             // FreezeMine
             m_Cards.Add(Globe.gContentManager.Load<Texture2D>("Towers/FreezeMine"));
             try
             {
-                StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "FreezeMine.txt");
+                using StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "FreezeMine.txt");
                 string sTempTxtHold = "";
                 while (!(sFileTextReader.EndOfStream))
                 {
@@ -215,13 +223,14 @@ namespace norviNix
             {
                 Globe.gExceptionThrown = true;
                 Globe.gExceptionString = ex.StackTrace;
+                m_CardString.Add(ex.Message);
             }
 
             // Flamer
             m_Cards.Add(Globe.gContentManager.Load<Texture2D>("Towers/Flamer"));
             try
             {
-                StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "Flamer.txt");
+                using StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "Flamer.txt");
                 string sTempTxtHold = "";
                 while (!(sFileTextReader.EndOfStream))
                 {
@@ -234,13 +243,14 @@ namespace norviNix
             {
                 Globe.gExceptionThrown = true;
                 Globe.gExceptionString = ex.StackTrace;
+                m_CardString.Add(ex.Message);
             }
 
             // Freezer
             m_Cards.Add(Globe.gContentManager.Load<Texture2D>("Towers/Freezer"));
             try
             {
-                StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "Freezer.txt");
+                using StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "Freezer.txt");
                 string sTempTxtHold = "";
                 while (!(sFileTextReader.EndOfStream))
                 {
@@ -253,13 +263,14 @@ namespace norviNix
             {
                 Globe.gExceptionThrown = true;
                 Globe.gExceptionString = ex.StackTrace;
+                m_CardString.Add(ex.Message);
             }
 
             // FrictionTower
             m_Cards.Add(Globe.gContentManager.Load<Texture2D>("Towers/FrictionTower"));
             try
             {
-                StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "FrictionTower.txt");
+                using StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "FrictionTower.txt");
                 string sTempTxtHold = "";
                 while (!(sFileTextReader.EndOfStream))
                 {
@@ -272,13 +283,14 @@ namespace norviNix
             {
                 Globe.gExceptionThrown = true;
                 Globe.gExceptionString = ex.StackTrace;
+                m_CardString.Add(ex.Message);
             }
 
             // Scorcher
             m_Cards.Add(Globe.gContentManager.Load<Texture2D>("Towers/Scorcher"));
             try
             {
-                StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "Scorcher.txt");
+                using StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "Scorcher.txt");
                 string sTempTxtHold = "";
                 while (!(sFileTextReader.EndOfStream))
                 {
@@ -291,13 +303,14 @@ namespace norviNix
             {
                 Globe.gExceptionThrown = true;
                 Globe.gExceptionString = ex.StackTrace;
+                m_CardString.Add(ex.Message);
             }
 
             // Infitie
             m_Cards.Add(Globe.gContentManager.Load<Texture2D>("Towers/InfiniteTower"));
             try
             {
-                StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "InfiniteTower.txt");
+                using StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "InfiniteTower.txt");
                 string sTempTxtHold = "";
                 while (!(sFileTextReader.EndOfStream))
                 {
@@ -310,6 +323,7 @@ namespace norviNix
             {
                 Globe.gExceptionThrown = true;
                 Globe.gExceptionString = ex.StackTrace;
+                m_CardString.Add(ex.Message);
             }
 
 

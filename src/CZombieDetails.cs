@@ -31,11 +31,11 @@ namespace norviNix
             string sFileLevelPath = Game1.fullPath + @"/TextFiles/";
             // this is where i am going to load the text
             string sTempTxtHold = " ";
-            // As with the tower cards, a failed read sets the global exception flag and skips that
-            // entry, which shifts the later texts by one.
+            // As with the tower cards, a failed read sets the global exception flag and puts its
+            // error message in that entry's place, so the later texts keep their places.
             try
             {
-                StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "Basic.txt");
+                using StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "Basic.txt");
                 sTempTxtHold = "";
                 while (!(sFileTextReader.EndOfStream))
                 {
@@ -48,11 +48,12 @@ namespace norviNix
             {
                 Globe.gExceptionThrown = true;
                 Globe.gExceptionString = ex.StackTrace;
+                m_ZombieDetails.Add(ex.Message);
             }
 
              try
             {
-                StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "Fast.txt");
+                using StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "Fast.txt");
                 sTempTxtHold = "";
                 while (!(sFileTextReader.EndOfStream))
                 {
@@ -65,11 +66,12 @@ namespace norviNix
             {
                 Globe.gExceptionThrown = true;
                 Globe.gExceptionString = ex.StackTrace;
+                m_ZombieDetails.Add(ex.Message);
             }
 
               try
             {
-                StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "Big.txt");
+                using StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "Big.txt");
                 // This entry starts with a space instead of an empty string, so its text is drawn
                 // with a leading space.
                 sTempTxtHold = " ";
@@ -84,11 +86,12 @@ namespace norviNix
             {
                 Globe.gExceptionThrown = true;
                 Globe.gExceptionString = ex.StackTrace;
+                m_ZombieDetails.Add(ex.Message);
             }
 
                try
             {
-                StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "Slow.txt");
+                using StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "Slow.txt");
                 sTempTxtHold = "";
                 while (!(sFileTextReader.EndOfStream))
                 {
@@ -101,11 +104,12 @@ namespace norviNix
             {
                 Globe.gExceptionThrown = true;
                 Globe.gExceptionString = ex.StackTrace;
+                m_ZombieDetails.Add(ex.Message);
             }
 
                 try
             {
-                StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "LowResistance.txt");
+                using StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "LowResistance.txt");
                 sTempTxtHold = "";
                 while (!(sFileTextReader.EndOfStream))
                 {
@@ -118,11 +122,12 @@ namespace norviNix
             {
                 Globe.gExceptionThrown = true;
                 Globe.gExceptionString = ex.StackTrace;
+                m_ZombieDetails.Add(ex.Message);
             }
 
                     try
             {
-                StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "MedResistance.txt");
+                using StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "MedResistance.txt");
                 sTempTxtHold = " ";
                 while (!(sFileTextReader.EndOfStream))
                 {
@@ -135,11 +140,12 @@ namespace norviNix
             {
                 Globe.gExceptionThrown = true;
                 Globe.gExceptionString = ex.StackTrace;
+                m_ZombieDetails.Add(ex.Message);
             }
 
                     try
             {
-                StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "HighResistance.txt");
+                using StreamReader sFileTextReader = new StreamReader(sFileLevelPath + "HighResistance.txt");
                 sTempTxtHold = "";
                 while (!(sFileTextReader.EndOfStream))
                 {
@@ -152,6 +158,7 @@ namespace norviNix
             {
                 Globe.gExceptionThrown = true;
                 Globe.gExceptionString = ex.StackTrace;
+                m_ZombieDetails.Add(ex.Message);
             }
        }
         
@@ -255,8 +262,7 @@ namespace norviNix
                 // skin. For example, type 2 with skin 3 uses the cell at (60, 90).
                 m_SpriteRec = new Rectangle(m_ZombieType * 30, Globe.gEnemyType * 30, 30, 30);
                 theSpriteBatch.Draw(m_Zombies, new Vector2(((Globe.gScreenSize.X * 0.2f) / Globe.gRatio), (Globe.gScreenSize.Y * 0.3f) / Globe.gRatio), m_SpriteRec, Color.White, 0, new Vector2(0, 0), 5 / Globe.gRatio, SpriteEffects.None, 0.1f);
-                // This needs seven texts; if any file failed to load, browsing to a high index
-                // throws.
+                // This needs seven texts, one for each type, a failed read's included.
                 string sTempView = m_ZombieDetails[m_ZombieType];
                 if (Guide.IsTrialMode)
                 {
