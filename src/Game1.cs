@@ -420,24 +420,26 @@ namespace norviNix
 			}
 
 			//Check player status every tick
-			if (Globe.Async != null && Globe.Async.IsCompleted && !Guide.IsVisible && Globe.gStorageDevice == null || Globe.gStorageDevice != null && !Globe.gStorageDevice.IsConnected)
+			// A completed selector whose device is still to be picked up (SelectStorage) is left to
+			// the MainMenu case below.
+			if (Globe.Async != null && Globe.Async.IsCompleted && !Guide.IsVisible && !SelectStorage && Globe.gStorageDevice == null || Globe.gStorageDevice != null && !Globe.gStorageDevice.IsConnected)
 			{
 				SelectStorage = false;
 				Globe.gCurrentState = Globe.Scene.MainMenu;
 
-				for (int iPlay = 0; iPlay < Globe.gNextPlayer; iPlay++)
+				// Counts down, so taking a player off does not shorten the slots still to check.
+				for (int iPlay = Globe.gNextPlayer - 1; iPlay >= 0; iPlay--)
 				{
 					if (Gamer.SignedInGamers[Globe.gControllingPlayer[iPlay]] != null)
 					{
 						Globe.gGamer[iPlay] = null;
-						Globe.gPlayers[iPlay] = null;
 						indexInUse[iPlay] = false;
-						// gPlayers[iPlay] was nulled two lines up, so this check is always false
-						// here and the entity is never removed.
+						// The player's entity is removed before its slot is cleared.
 						if (Globe.gPlayers[iPlay] != null)
 						{
 							Globe.gEntMan.RemoveEntity(Globe.gPlayers[iPlay].GetUID());
 						}
+						Globe.gPlayers[iPlay] = null;
 						if (Globe.gNextPlayer > 0)
 						{
 							Globe.gNextPlayer--;
@@ -461,20 +463,19 @@ namespace norviNix
 				Globe.gNextPlayer = 1;
 				SelectStorageDevice(0, true);
 			}
-			// Frees the slot of any player who has signed out. gNextPlayer is decremented inside
-			// the loop that it bounds, so slots after a removed one can go unchecked until the
-			// next tick.
-			for (int iPlay = 0; iPlay < Globe.gNextPlayer; iPlay++)
+			// Frees the slot of any player who has signed out. The loop counts down, so taking a
+			// player off does not shorten the slots still to check.
+			for (int iPlay = Globe.gNextPlayer - 1; iPlay >= 0; iPlay--)
 			{
 				if (Gamer.SignedInGamers[Globe.gControllingPlayer[iPlay]] == null)
 				{
 					Globe.gGamer[iPlay] = null;
-					Globe.gPlayers[iPlay] = null;
 					indexInUse[iPlay] = false;
 					if (Globe.gPlayers[iPlay] != null)
 					{
 						Globe.gEntMan.RemoveEntity(Globe.gPlayers[iPlay].GetUID());
 					}
+					Globe.gPlayers[iPlay] = null;
 					if (Globe.gNextPlayer > 0)
 					{
 						Globe.gNextPlayer--;

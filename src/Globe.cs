@@ -237,11 +237,11 @@ namespace norviNix
         {
            
 
-            // Float steps of 0.1 do not land on exactly 0, so the value can go slightly negative
-            // before it wraps back to 1.0.
+            // Each step is rounded to a tenth, since float steps of 0.1 do not land on exactly 0
+            // and the value could go below it before it wraps back to 1.0.
             if (gVolume > 0.0f)
             {
-                gVolume -= 0.1f;
+                gVolume = (float)Math.Round(gVolume - 0.1f, 1);
             }
             else
             {
@@ -351,7 +351,18 @@ namespace norviNix
                             {
                                 // If the device disconnects between the checks, theData stays
                                 // default, and the defaults below then fill it in.
-                                theData = (SaveData)serializer.Deserialize(fileStream);
+                                try
+                                {
+                                    theData = (SaveData)serializer.Deserialize(fileStream);
+                                }
+                                catch
+                                {
+                                    // A file that can't be read still lets go of the file and
+                                    // the container before the error goes on to the caller.
+                                    fileStream.Close();
+                                    container.Dispose();
+                                    throw;
+                                }
                             }
                             #region Error Checking for Values (usually for new files that are just created
                             //Make sure there are names (If not, set all names to unknown)
@@ -455,7 +466,17 @@ namespace norviNix
 
                             // Convert the object to XML data and put it in the stream.
                             XmlSerializer serializer = new XmlSerializer(typeof(SaveData));
-                            serializer.Serialize(stream, gSaveData);
+                            try
+                            {
+                                serializer.Serialize(stream, gSaveData);
+                            }
+                            catch
+                            {
+                                // A failed write still lets go of the file and the container.
+                                stream.Close();
+                                container.Dispose();
+                                throw;
+                            }
 
                             // Close the file.
                             stream.Close();
