@@ -19,5 +19,13 @@ namespace norviNix
         public Attack()
         {
         }
+
+        /// <summary>
+        /// A copy of its own, for a creature that learns the attack.
+        /// </summary>
+        public Attack Copy()
+        {
+            return (Attack)MemberwiseClone();
+        }
     }
 }

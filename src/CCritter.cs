@@ -133,11 +133,13 @@ namespace norviNix
                             }
                         }
                     }
-                    for (int j = 0; j < 4; j++)
+                    // A known attack is not learnt a second time.
+                    for (int j = 0; j < 4 && !bCanLearn; j++)
                     {
                         if (CurrentAttacks[j] == null)
                         {
-                            CurrentAttacks[j] = CritterHolder.AttackTable[Template.PossibleAttacks[i]];
+                            // Each creature learns its own copy, which its boosts change.
+                            CurrentAttacks[j] = CritterHolder.AttackTable[Template.PossibleAttacks[i]].Copy();
                             if (m_LeveledUp)
                             {
                                 SMessage sendMsg = new SMessage();
@@ -163,7 +165,7 @@ namespace norviNix
                             // so m_AttackToLearn ends up holding the last match.
                             if (attack.AttackLevelLearnt == Level)
                             {
-                                m_AttackToLearn = attack;
+                                m_AttackToLearn = attack.Copy();
                                 LearnNewAbillity();
                             }
 
@@ -275,15 +277,16 @@ namespace norviNix
 
             float mod3 = Globe.gRandy.Next(217, 255);
 
-            // The random factor (217-254)/255 and the type multiplier only scale the small
-            // additive term, not the level and power term.
-            float dmg = (((2.0f * level / 5.0f + 2) * (a * d) / defence) / 50) + 2 * mod1 * (mod2 / 30) * (mod3 / 255);
+            // The random factor (217-254)/255 and the type multiplier scale the whole damage, the
+            // level and power term as well as the added 2.
+            float dmg = ((((2.0f * level / 5.0f + 2) * (a * d) / defence) / 50) + 2) * mod1 * mod2 * (mod3 / 255);
             // Every hit deals at least 1 damage.
             if (dmg < 1)
             {
                 dmg = 1;
             }
-            if (m_ExtraState != ExtraDetails.None)
+            // A status effect lands on a creature that has none yet.
+            if (m_ExtraState == ExtraDetails.None)
             {
                 switch (attack.AttackExtraType)
                 {
@@ -335,8 +338,7 @@ namespace norviNix
                     break;
                 case ExtraDetails.IncreaseSpDMG:
                     Globe.gSoundManager.PlaySound(Globe.Sounds.cry02 .ToString());
-                    // This changes the shared Attack object, so the boost can outlast this
-                    // creature's battle.
+                    // This changes the creature's own copy of the attack, not the attack table's.
                     attack.SPAttackDMG += attack.AttackExtraDetails;
                     break;
                 case ExtraDetails.IncreaseDMG:
