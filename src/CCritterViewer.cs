@@ -165,9 +165,8 @@ namespace norviNix
                 m_MenuTick = m_MenuDelay;
             }
 
-            // Compares against m_LastPadState, which is never assigned, so the B press is tested
-            // against a default pad state.
-            if (GamePad.GetState(Globe.gControllingPlayer).Buttons.B == ButtonState.Pressed && m_LastPadState.Buttons.B == ButtonState.Released)
+            // Compares against the state Update stores each frame, so a held B counts once.
+            if (GamePad.GetState(Globe.gControllingPlayer).Buttons.B == ButtonState.Pressed && m_LastGamePadState.Buttons.B == ButtonState.Released)
             {
                 m_CurrentOption = eOptionSelected.Options;
             }
@@ -294,13 +293,12 @@ namespace norviNix
             {
                 if (att != null)
                 {
-                    // index counts every slot, null or not, so a null before a later attack leaves
-                    // a gap while m_AttacksCount stays lower. This relies on CurrentAttacks having
-                    // no more than four entries.
+                    // index counts the attacks only, so a null slot leaves no gap. This relies on
+                    // CurrentAttacks having no more than four entries.
                     Attacks[index] = att;
                     m_AttacksCount++;
+                    index++;
                 }
-                index++;
             }
 
             for (int i = 0; i < m_AttacksCount; i++)

@@ -98,6 +98,9 @@ namespace norviNix
                     Globe.gSplashScreen.SetSplashScreen(Globe.Scene.MainGame, TimeSpan.Zero, true, "");
                 }
             }
+
+            // Kept every frame, so a button held while the evolution runs is no fresh press.
+            m_LastGamePadState = GamePad.GetState(Globe.gControllingPlayer);
         }
 
         void DrawCritterDetails(SpriteBatch theSpriteBatch)

@@ -160,9 +160,7 @@ namespace norviNix
                 SelectOptionOver();
             }
 
-            // Edge detection here uses m_LastPadState, not m_LastGamePadState like the other
-            // checks.
-            if (GamePad.GetState(Globe.gControllingPlayer).Buttons.B == ButtonState.Pressed && m_LastPadState.Buttons.B == ButtonState.Released)
+            if (GamePad.GetState(Globe.gControllingPlayer).Buttons.B == ButtonState.Pressed && m_LastGamePadState.Buttons.B == ButtonState.Released)
             {
                 // Backing out to the main menu is only allowed while the player critter still has
                 // health.
@@ -208,7 +206,7 @@ namespace norviNix
                 m_MenuTick = m_MenuDelay;
             }
 
-            if (GamePad.GetState(Globe.gControllingPlayer).Buttons.A == ButtonState.Pressed && m_LastPadState.Buttons.A == ButtonState.Released)
+            if (GamePad.GetState(Globe.gControllingPlayer).Buttons.A == ButtonState.Pressed && m_LastGamePadState.Buttons.A == ButtonState.Released)
             {
                 // The attack only fires once the shared waiting timer has run out, so each attack
                 // is at least 0.3 seconds after the previous action.
@@ -318,6 +316,9 @@ namespace norviNix
                     }
                 }
             }
+
+            // Kept every frame, waits included, so a press counts once, on the frame it starts.
+            m_LastGamePadState = GamePad.GetState(Globe.gControllingPlayer);
         }
         /// <summary>
         /// Applies the acting critter's status effect, which is passed in as friendlyCritter. It
@@ -471,9 +472,9 @@ namespace norviNix
                     if (this.HandleEffect(friendlyCritter))
                     {
 
-                        // A critter that keeps acting while affected, such as a poisoned one, does
-                        // nothing further this turn.
-                        if (friendlyCritter.GetExtraState() != ExtraDetails.None)
+                        // A critter that keeps acting while affected, such as a poisoned one,
+                        // attacks, unless its effect has just knocked it out.
+                        if (friendlyCritter.CurrentHealth <= 0)
                         {
                         }
                         else

@@ -44,13 +44,16 @@ namespace norviNix
                 if(Globe.gSaveData.TopScores == null || Globe.gSaveData.TopScoresInts == null)
                 {    Globe.LoadTopScore();    }
 
-                // The score replaces the first entry it ties or beats and then stops, so the
-                // earlier value is overwritten rather than shifted down.
+                // The score goes in above the first entry it ties or beats and then stops; that
+                // entry and the ones below move down one, and the last drops off.
                 for (int i = 0; i < Globe.gSaveData.TopScoresInts.Count; i++ )
                 {
                     if(Globe.gSaveData.TopScoresInts[i] <= Globe.gSaveData.HighScore)
                     {
-                        Globe.gSaveData.TopScoresInts[i] = (int) Globe.gSaveData.HighScore;
+                        Globe.gSaveData.TopScoresInts.Insert(i, (int) Globe.gSaveData.HighScore);
+                        Globe.gSaveData.TopScoresInts.RemoveAt(Globe.gSaveData.TopScoresInts.Count - 1);
+                        Globe.gSaveData.TopScores.Insert(i, "Player");
+                        Globe.gSaveData.TopScores.RemoveAt(Globe.gSaveData.TopScores.Count - 1);
 
                         try
                         { Globe.gSaveData.TopScores[i] = Globe.gGamer.Gamertag; }
@@ -68,6 +71,9 @@ namespace norviNix
 
                 Globe.gSplashScreen.SetSplashScreen(Globe.Scene.MainMenu, TimeSpan.FromSeconds(0.2f), true, "");
             }
+
+            // Kept for the next frame's press edge.
+            m_LastGamePadState = GamePad.GetState(Globe.gControllingPlayer);
         }
 
         public void Draw(SpriteBatch theSpriteBatch)

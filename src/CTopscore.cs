@@ -50,6 +50,9 @@ namespace norviNix
                 Globe.gSoundManager.PlaySound(Globe.Sounds.PlaceTower.ToString());
                 Globe.gSplashScreen.SetSplashScreen(Globe.Scene.MainMenu, TimeSpan.FromSeconds(0.2f), true, "");
             }
+
+            // Kept for the next frame's press edge.
+            m_LastGamePadState = GamePad.GetState(Globe.gControllingPlayer);
         }
 
         public void Draw(SpriteBatch theSpriteBatch)
