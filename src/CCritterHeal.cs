@@ -54,6 +54,12 @@ namespace norviNix
                 // Both flags are cleared, so a single yes heals exactly once.
                 m_ReadyToHeal = false;
             }
+            // A no (-1) ends this healer's offer, so a later yes to another prompt is not taken
+            // for it.
+            else if(Globe.gWaiting == true && Globe.gResponce == -1 && m_ReadyToHeal)
+            {
+                m_ReadyToHeal = false;
+            }
 
             while (Messanger.kMessanger.FetMessage(GetUID(), ref m_Msg))
             {

@@ -25,7 +25,7 @@ namespace norviNix
             : base(iUID, tTemplate, sName, vStartingPos, fDepth, node)
         {
             // "None" in the map data means no linked item; LinkedItemObject then stays unset and
-            // an interaction would fail on it.
+            // the ball offers nothing.
             if (node.LinkedItem != "None")
             {
                 LinkedItemObject = Globe.gEntMan.gItemHolder.gItems[node.LinkedItem];
@@ -81,7 +81,7 @@ namespace norviNix
                 switch (msg.eType)
                 {
                     case EMessageType.Msg_Interact:
-                        if (m_CanToCollect )
+                        if (m_CanToCollect && LinkedItemObject != null)
                         {
                             m_ReadyToCollect = true;
                             switch (LinkedItemObject.Type)

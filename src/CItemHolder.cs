@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
@@ -29,15 +30,16 @@ namespace norviNix
                         XmlSerializer s = new XmlSerializer(typeof(CItem));
                         CItem t = (CItem)s.Deserialize(reader);
 
-                        // Dictionary.Add throws on a repeated Name. The catch below then also
-                        // stops any remaining files from loading.
+                        // Dictionary.Add throws on a repeated Name. The catch below then stops any
+                        // remaining files from loading, and shows the error.
                         gItems.Add(t.Name, t);
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                Globe.gExceptionThrown = true;
+                Globe.gExceptionString = ex.StackTrace;
             }
         }
     }

@@ -43,9 +43,10 @@ namespace norviNix
             }
             if (Globe.gWaiting)
             {
-                if (Active)
+                if (Active && m_Fight)
                 {
-                    // Any answer to the encounter prompt arms the fight for the next frames.
+                    // Any answer to this patch's own encounter prompt arms the fight for the next
+                    // frames.
                     if (Globe.gResponce != 0)
                     {
                         m_ReadyToFight = true;

@@ -47,11 +47,12 @@ namespace norviNix
             {
                 if (m_Msg.eType == EMessageType.Msg_Interact)
                 {
-                    if (Active == true)
+                    // A lone portal has nowhere to send the player.
+                    if (Active == true && Globe.gEntMan.GetRandyPortals().Count > 1)
                     {
                         int iRandomIndex = 0;
-                        // Retries until it picks a portal other than this one. This requires at
-                        // least two portals in the list, otherwise the loop never ends.
+                        // Retries until it picks a portal other than this one, which the check
+                        // above makes sure there is.
                         do
                         {
                             iRandomIndex = Globe.gRandy.Next(0, Globe.gEntMan.GetRandyPortals().Count);

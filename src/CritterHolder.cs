@@ -30,18 +30,20 @@ namespace norviNix
         /// </summary>
         public CritterHolder()
         {
-            // Any failure to read or parse AllAttacks.xml is swallowed, leaving Attacks null and
-            // the attack table empty.
+            // A failure to read or parse AllAttacks.xml leaves Attacks null and the attack table
+            // empty, and shows the error.
             try
             {
                 #region attacks
                 string fileName = Game1.fullPath + "/Critters/AllAttacks.xml";
                 XmlSerializer deserializer = new XmlSerializer(typeof(List<Attack>));
-                Stream textReader = File.OpenRead(fileName);
+                using Stream textReader = File.OpenRead(fileName);
                 Attacks = (List<Attack>)deserializer.Deserialize(textReader);
             }
-            catch
+            catch (Exception ex)
             {
+                Globe.gExceptionThrown = true;
+                Globe.gExceptionString = ex.StackTrace;
             }
             #endregion
             if (Attacks != null)
@@ -75,7 +77,7 @@ namespace norviNix
                     if (file.Name != "AllAttacks.xml")
                     {
                         var currentFile = fullPath + "/" + file.Name;
-                        Stream textReader = File.OpenRead(currentFile);
+                        using Stream textReader = File.OpenRead(currentFile);
                         XmlSerializer deserializer = new XmlSerializer(typeof(CCritterTemplate));
                         CCritterTemplate parsedCritterTemplate = (CCritterTemplate)deserializer.Deserialize(textReader);
                         // Drops the first four characters of the name, so a name shorter than four
@@ -88,8 +90,11 @@ namespace norviNix
                 }
                 #endregion
             }
-            catch
+            catch (Exception ex)
             {
+                // The templates read so far stay; the error is shown.
+                Globe.gExceptionThrown = true;
+                Globe.gExceptionString = ex.StackTrace;
             }
             #endregion
 
