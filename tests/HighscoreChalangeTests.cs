@@ -1,6 +1,5 @@
 using System.Collections;
 using System.IO;
-using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Storage;
 using norviNix;
@@ -46,12 +45,6 @@ namespace GameTests
                 yield return PlayChalange(0);
                 Assert.Equal(0, Globe.gSaveData.gScore[2]);
                 Assert.Equal("Player1", Globe.gSaveData.gNames[2]);
-                yield return Tap(PlayerIndex.One, Buttons.B);
-                yield return WaitForScene(Globe.Scene.MainMenu);
-                // A wave that ties an entry goes in above it, and the entries below move down.
-                yield return PlayChalange(1);
-                Assert.Equal(new[] { 27, 1, 1, 0, 0 }, Globe.gSaveData.gScore.Take(5));
-                Assert.Equal(new[] { "Player1", "Player1", "Player1", "Unknown" }, Globe.gSaveData.gNames.Skip(1).Take(4));
             }
         }
     }

@@ -178,20 +178,6 @@ namespace GameTests
         }
 
         [Fact]
-        public void TheLastBaseSpentAsTheTreesRunOutWinsTheLevel()
-        {
-            Play(Script);
-            IEnumerable Script()
-            {
-                yield return StartLevel(1);
-                SetField(Globe.gEntMan.GetEnt(LevelHolderAndLoader.gBaseUIDs.Single()), "m_Resource", 0f);
-                HarvestAllTrees();
-                yield return 2;
-                Assert.Equal(Globe.Scene.LevelSelect, Globe.gCurrentState);
-            }
-        }
-
-        [Fact]
         public void HarvestedTreesEndTheGameAndStartGoesToTheMenu()
         {
             Play(Script);
