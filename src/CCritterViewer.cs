@@ -17,7 +17,6 @@ namespace norviNix
     {
         #region Variables
       
-        private GamePadState m_LastPadState;
         private GamePadState m_LastGamePadState;
         private Vector2 m_MoveControl;
         private TimeSpan m_MenuTick;

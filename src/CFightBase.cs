@@ -14,7 +14,6 @@ namespace norviNix
         protected SMessage m_Msg = new SMessage();
         protected eFightType m_FightType;
         private static TimeSpan m_WaitingTimeReset = TimeSpan.FromSeconds(0.3);
-        private GamePadState m_LastPadState;
         protected CCritter m_PlayerCritter;
         protected CCritter[] m_HostileCritters = new CCritter[7];
         protected int m_CurrentHostileCritter = 0;
