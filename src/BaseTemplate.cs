@@ -241,7 +241,7 @@ namespace norviNix
             // type and resistance of each type; the build cost and texture offset are not passed.
             for (int i = 0; i < m_Zombies.Count; i++)
             {
-                Globe.gEntMan.CreateZombierTemplate("Zombie", m_Zombies[i].GetName(), "Enemies/Zombies", m_Zombies[i].GetSize(), m_Zombies[i].GetHealth(), m_Zombies[i].GetSpeed(), m_Zombies[i].GetLootDrop(), m_Zombies[i].GetZombieType(), m_Zombies[i].GetResistance());    
+                Globe.gEntMan.CreateZombieTemplate("Zombie", m_Zombies[i].GetName(), "Enemies/Zombies", m_Zombies[i].GetSize(), m_Zombies[i].GetHealth(), m_Zombies[i].GetSpeed(), m_Zombies[i].GetLootDrop(), m_Zombies[i].GetZombieType(), m_Zombies[i].GetResistance());    
             }
         }
     }

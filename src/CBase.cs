@@ -378,7 +378,7 @@ namespace norviNix
             m_IdelRemove.Clear();
 
             //Messanger loop
-            while (Messanger.kMessanger.FetMessage(GetUID(), ref m_Msg))
+            while (Messanger.kMessanger.FetchMessage(GetUID(), ref m_Msg))
             {
                 if(m_Msg.eType == EMessageType.Msg_Idel)
                 {

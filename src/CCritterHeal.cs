@@ -61,7 +61,7 @@ namespace norviNix
                 m_ReadyToHeal = false;
             }
 
-            while (Messanger.kMessanger.FetMessage(GetUID(), ref m_Msg))
+            while (Messanger.kMessanger.FetchMessage(GetUID(), ref m_Msg))
             {
                 switch (m_Msg.eType)
                 {

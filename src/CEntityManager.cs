@@ -320,7 +320,7 @@ namespace norviNix
             return newPlayerTemplate;
         }
 
-        public EntityTemplate CreateZombierTemplate(string sType, string sName, string sTexture, float fSize, float iMaxHeath, float iMaxSpeed, float fCashDrop, eZombieTypes eZombieType, float fResistance)
+        public EntityTemplate CreateZombieTemplate(string sType, string sName, string sTexture, float fSize, float iMaxHeath, float iMaxSpeed, float fCashDrop, eZombieTypes eZombieType, float fResistance)
         {
             EntityTemplate newZombieTemplate = new ZombieTemplate(sType, sName, sTexture, fSize, iMaxHeath, iMaxSpeed, fCashDrop, eZombieType, fResistance);
             if (!m_Templates.ContainsKey(sName))

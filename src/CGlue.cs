@@ -32,7 +32,7 @@ namespace norviNix
                     m_CoolDownTimer = TimeSpan.Zero;
                 }
             }
-            while (Messanger.kMessanger.FetMessage(GetUID(), ref m_Msg))
+            while (Messanger.kMessanger.FetchMessage(GetUID(), ref m_Msg))
             {
                 switch (m_Msg.eType)
                 {

@@ -52,9 +52,9 @@ namespace norviNix
         {
             string sReturn = "";
 
-            sReturn = sReturn + GetName() + "lv: " + m_Level + " <Next Lv>" + "\nDamage: " + RetrunInfiniteLevelData(m_Template.GetDamage(0)) + "\nRate of Fire: " 
-                + m_Template.GetRateOfFire(0).TotalSeconds + "\nUpgrade Cost " + RetrunInfiniteLevelData(m_Template.GetBuildCost(0)) +
-                "\nRange: " + m_Template.GetRange(0) + "\nSell for: " + RetrunInfiniteLevelData(m_Template.GetBuildCost(0)) * 0.5f;
+            sReturn = sReturn + GetName() + "lv: " + m_Level + " <Next Lv>" + "\nDamage: " + ReturnInfiniteLevelData(m_Template.GetDamage(0)) + "\nRate of Fire: " 
+                + m_Template.GetRateOfFire(0).TotalSeconds + "\nUpgrade Cost " + ReturnInfiniteLevelData(m_Template.GetBuildCost(0)) +
+                "\nRange: " + m_Template.GetRange(0) + "\nSell for: " + ReturnInfiniteLevelData(m_Template.GetBuildCost(0)) * 0.5f;
 
             if(m_Template.GetBurns())
             {
@@ -72,14 +72,14 @@ namespace norviNix
         /// Scales a level 0 stat by the current level plus a flat 1: base 20 at level 3 gives 61,
         /// and level 0 always gives 1.
         /// </summary>
-        private float RetrunInfiniteLevelData(float fData)
+        private float ReturnInfiniteLevelData(float fData)
         {
             return fData * m_Level + 1.0f;
         }
 
         public override void Upgrade()
         {
-            while (Messanger.kMessanger.FetMessage(GetUID(), ref m_Message))
+            while (Messanger.kMessanger.FetchMessage(GetUID(), ref m_Message))
             {
                 if (m_Message.eType == EMessageType.Msg_Upgrade)
                 {
@@ -87,10 +87,10 @@ namespace norviNix
 
                     // An upgrade goes through only when the offered funds cover the scaled cost;
                     // the reply tells the sender how much was charged.
-                    if (m_Message.fData >= RetrunInfiniteLevelData(m_Template.GetBuildCost(0)))
+                    if (m_Message.fData >= ReturnInfiniteLevelData(m_Template.GetBuildCost(0)))
                     {
                         m_Message.eType = EMessageType.Msg_Upgrade;
-                        m_Message.fData = RetrunInfiniteLevelData(m_Template.GetBuildCost(0));
+                        m_Message.fData = ReturnInfiniteLevelData(m_Template.GetBuildCost(0));
                         Messanger.kMessanger.SendMessage(m_Message.iFrom, m_Message);
                         m_Level++;
                         // Growth in size stops near 1.0 while the level keeps climbing.
@@ -160,7 +160,7 @@ namespace norviNix
                                 GetRot(m_TargetZombie.GetPosition(), m_Position));
 
                             m_Msg.eType = EMessageType.Msg_Hit;
-                            m_Msg.fData = RetrunInfiniteLevelData(m_Template.GetDamage(0));
+                            m_Msg.fData = ReturnInfiniteLevelData(m_Template.GetDamage(0));
                             // The plain hit sound plays only when no elemental sound has played
                             // this shot.
                             if (!bSkip)
@@ -190,7 +190,7 @@ namespace norviNix
                     // sprite row switches to mark it.
                     if (Globe.Distance(p.GetPosition(), m_Position) < Globe.gGridSize * 0.5f)
                     {
-                        theSpriteBatch.Draw(m_RangeTexngture, m_Position, null,
+                        theSpriteBatch.Draw(m_RangeTexture, m_Position, null,
                             Color.Orange, 0.0f,
                             new Vector2(15.0f, 15.0f),
                             m_Template.GetRange(0) / 15.0f,

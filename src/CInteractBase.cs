@@ -49,7 +49,7 @@ namespace norviNix
         /// Walks tile by tile from this entity in the facing direction (0 north, 1 east, 2 south, 3
         /// west) and links each walkable tile to it, so stepping onto any of them can notify it.
         /// </summary>
-        protected void SetupDetectPlayerPrence()
+        protected void SetupDetectPlayerPresence()
         {            
             m_Msg.iFrom = GetUID();
             int i=1;

@@ -76,7 +76,7 @@ namespace norviNix
                     }
                 }
             }
-            while (Messanger.kMessanger.FetMessage(GetUID(), ref msg))
+            while (Messanger.kMessanger.FetchMessage(GetUID(), ref msg))
             {
                 switch (msg.eType)
                 {

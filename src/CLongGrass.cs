@@ -76,7 +76,7 @@ namespace norviNix
                 }
             }
 
-            while (Messanger.kMessanger.FetMessage(GetUID(), ref m_Msg))
+            while (Messanger.kMessanger.FetchMessage(GetUID(), ref m_Msg))
             {
                 switch (m_Msg.eType)
                 {

@@ -15,8 +15,8 @@ namespace norviNix
     public class CNode : CEntity
     {
         private float m_Influence = 0;
-        private bool m_Ocupide = false;
-        List<int> m_InfluecningUIDs; 
+        private bool m_Ocupied = false;
+        List<int> m_InfluencingUIDs; 
         private bool m_WalkAble;
         
        
@@ -24,7 +24,7 @@ namespace norviNix
             base(iUID, tTemplate, sName, vStartingPos, fDepth,vTileNumber)
         {
             SetWalkAble(bWalkable);
-            m_InfluecningUIDs = new List<int>();
+            m_InfluencingUIDs = new List<int>();
         }
 
 
@@ -41,7 +41,7 @@ namespace norviNix
         /// </summary>
         public bool GetInInfluenceUIDs(int iUID) // searches the the current uids in
         {
-            foreach (int iRef in m_InfluecningUIDs)
+            foreach (int iRef in m_InfluencingUIDs)
             {
                 if (iRef == iUID)
                 {
@@ -56,7 +56,7 @@ namespace norviNix
         {
             // Removing a UID that is not held does nothing, so this is safe to call more than
             // once.
-            m_InfluecningUIDs.Remove(iUID);
+            m_InfluencingUIDs.Remove(iUID);
         }
 
         public void AddInfluencingUID(int iUID)
@@ -64,7 +64,7 @@ namespace norviNix
             // The check before adding keeps each UID in the list at most once.
             if (!GetInInfluenceUIDs(iUID))
             {
-                m_InfluecningUIDs.Add(iUID);
+                m_InfluencingUIDs.Add(iUID);
             }
         }
 
@@ -88,12 +88,12 @@ namespace norviNix
 
         public bool GetOcupied()
         {
-            return m_Ocupide;
+            return m_Ocupied;
         }
 
         public void SetOcupied(bool bOcupied)
         {
-            m_Ocupide = bOcupied;
+            m_Ocupied = bOcupied;
         }
 
         public bool GetWalkAble()

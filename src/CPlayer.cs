@@ -26,7 +26,7 @@ namespace norviNix
         bool m_Hovering;
         TowerSpritePos m_CurrentSentry = TowerSpritePos.Basic;
         TimeSpan m_CardShowTimer;
-        TimeSpan kCardDisapeaerTimer = TimeSpan.FromSeconds(3);
+        TimeSpan kCardDisappearTimer = TimeSpan.FromSeconds(3);
 
         public float GetHealth() { return m_Health; }
 
@@ -43,8 +43,8 @@ namespace norviNix
             m_PlayerNum = iPlayerControler;
             m_Template = (PlayerTemplate)(tTemplate);
             // The constructor starts the card timer full, so the first tower card shows for
-            // kCardDisapeaerTimer (3 seconds) after spawn.
-            m_CardShowTimer = kCardDisapeaerTimer;
+            // kCardDisappearTimer (3 seconds) after spawn.
+            m_CardShowTimer = kCardDisappearTimer;
             
             m_Health = m_Template.GetMaxHealth();
             m_Speed = m_Template.GetSpeed();
@@ -668,7 +668,7 @@ namespace norviNix
             // Either shoulder press restarts the card timer.
             if (GamePad.GetState(Globe.gControllingPlayer[m_PlayerNum]).Buttons.RightShoulder == ButtonState.Pressed && m_LastPadState.Buttons.RightShoulder == ButtonState.Released)
             {
-                m_CardShowTimer = kCardDisapeaerTimer;
+                m_CardShowTimer = kCardDisappearTimer;
                 if ((int)m_CurrentSentry < m_CurrentTowerLevel)
                 {
                     m_CurrentSentry = (TowerSpritePos)((int)m_CurrentSentry + 1);
@@ -685,7 +685,7 @@ namespace norviNix
 
             if (GamePad.GetState(Globe.gControllingPlayer[m_PlayerNum]).Buttons.LeftShoulder == ButtonState.Pressed && m_LastPadState.Buttons.LeftShoulder == ButtonState.Released)
             {
-                m_CardShowTimer = kCardDisapeaerTimer;
+                m_CardShowTimer = kCardDisappearTimer;
 
                 // Stepping back from index 0 wraps to the highest unlocked tower, not to the last
                 // one overall.
@@ -778,7 +778,7 @@ namespace norviNix
 
             // m_Msg is reused as the receive buffer, so anything written to it above is
             // overwritten here.
-            while (Messanger.kMessanger.FetMessage(GetUID(), ref m_Msg) == true)
+            while (Messanger.kMessanger.FetchMessage(GetUID(), ref m_Msg) == true)
             {
                
                 // An upgrade reply carries the cost spent, which is deducted here, after the tower

@@ -93,7 +93,7 @@ namespace norviNix
             }
                 // Drains every pending message. Each Msg_Theif message sets the owner and target
                 // again and rebuilds the path, so the last one wins.
-                while (Messanger.kMessanger.FetMessage(GetUID(), ref m_Msg))
+                while (Messanger.kMessanger.FetchMessage(GetUID(), ref m_Msg))
                 {
 
                     if (m_Msg.eType == EMessageType.Msg_Theif)

@@ -17,7 +17,7 @@ namespace norviNix
         private Color m_RenderColour;
         protected TowerTemplate m_Template;
 
-        protected Texture2D m_RangeTexngture;
+        protected Texture2D m_RangeTexture;
 
         protected TimeSpan m_FireTick = TimeSpan.Zero;
 
@@ -42,7 +42,7 @@ namespace norviNix
             m_RenderColour = cRenderColour;
 
             m_OwnerUID = iOwner;
-            m_RangeTexngture = Globe.gContentManager.Load<Texture2D>("Towers/Range");
+            m_RangeTexture = Globe.gContentManager.Load<Texture2D>("Towers/Range");
 
             Globe.gEntMan.CreateProjectileTemplate("Projectile", "PowPow", "Projectile/Projectiles", 1.0f, 10.0f);
         }
@@ -237,7 +237,7 @@ namespace norviNix
             //Check messages for upgrade
           
 
-            while (Messanger.kMessanger.FetMessage(GetUID(), ref m_Message))
+            while (Messanger.kMessanger.FetchMessage(GetUID(), ref m_Message))
             {
                 // Other message types are taken from the queue and dropped here.
                 if (m_Message.eType == EMessageType.Msg_Upgrade)
@@ -316,7 +316,7 @@ namespace norviNix
                     if (Globe.Distance(player.GetPosition(), m_Position) < Globe.gGridSize * 0.5f)
                     {
                         //2. Show the range
-                        theSpriteBatch.Draw(m_RangeTexngture, m_Position, null, Color.White, 0.0f, new Vector2(15.0f, 15),
+                        theSpriteBatch.Draw(m_RangeTexture, m_Position, null, Color.White, 0.0f, new Vector2(15.0f, 15),
                      m_Template.GetRange(m_Level) / 15, SpriteEffects.None, 0.2f);
                         //3. Highlight the current level
                         if (m_Level < 4)

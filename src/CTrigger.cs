@@ -24,7 +24,7 @@ namespace norviNix
             {
                 // Pending messages are drained each update; messages of any other type are read
                 // and dropped.
-                while (Messanger.kMessanger.FetMessage(GetUID(), ref m_Msg))
+                while (Messanger.kMessanger.FetchMessage(GetUID(), ref m_Msg))
                 {
                     switch (m_Msg.eType)
                     {

@@ -239,7 +239,7 @@ namespace norviNix
 
             HealCity(gameTime);     
 
-            while (Messanger.kMessanger.FetMessage(GetUID(), ref m_Msg))
+            while (Messanger.kMessanger.FetchMessage(GetUID(), ref m_Msg))
             {
                 if (m_Msg.eType == EMessageType.Msg_Harvest)
                 {

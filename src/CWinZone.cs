@@ -15,7 +15,7 @@ namespace norviNix
         }
         public override bool Update(GameTime gameTime)
         {
-            while (Messanger.kMessanger.FetMessage(GetUID(), ref m_Msg))
+            while (Messanger.kMessanger.FetchMessage(GetUID(), ref m_Msg))
             {
                 switch (m_Msg.eType)
                 {

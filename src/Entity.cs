@@ -328,7 +328,7 @@ namespace norviNix
             return (m_Position);
         }
 
-        public Texture2D GetTexter()
+        public Texture2D GetTexture()
         {
             return (m_Texture);
         }

@@ -61,14 +61,14 @@ namespace norviNix
 			GlobalClass = new Globe(Content);
 			Globe.gViewport = GraphicsDevice.Viewport;
 			Globe.gLeftViewport = Globe.gViewport;
-			Globe.gRrightViewport = Globe.gViewport;
+			Globe.gRightViewport = Globe.gViewport;
 
 			Globe.gLeftViewport.Width = Globe.gLeftViewport.Width / 2;
-			Globe.gRrightViewport.Width = Globe.gRrightViewport.Width / 2;
+			Globe.gRightViewport.Width = Globe.gRightViewport.Width / 2;
 
 			// The right half starts where the left half ends. With a 1280 width each half is 640
 			// wide, and the right one begins at X = 640.
-			Globe.gRrightViewport.X = Globe.gLeftViewport.Width;
+			Globe.gRightViewport.X = Globe.gLeftViewport.Width;
 
 			// Colour channels start between 25 and 254, since the upper bound of Next is
 			// exclusive, so the background never begins at pure black.
@@ -707,7 +707,7 @@ namespace norviNix
 
 				DrawWithCam(cam[0].GetMatrix());
 
-				GraphicsDevice.Viewport = Globe.gRrightViewport;
+				GraphicsDevice.Viewport = Globe.gRightViewport;
 				DrawWithCam(cam[1].GetMatrix());
 			}
 			else if (Globe.gCurrentState == Globe.Scene.MainGame || Globe.gCurrentState == Globe.Scene.Tutorial || Globe.gCurrentState == Globe.Scene.HighscoreChalange)
@@ -754,7 +754,7 @@ namespace norviNix
 					}
 					else
 					{
-						vCardPos = new Vector2(Globe.gFocalPoint[0].X + Globe.gLeftViewport.Width * 0.8f / Globe.gRatio, Globe.gFocalPoint[0].Y + Globe.gRrightViewport.Height / 6 / Globe.gRatio);
+						vCardPos = new Vector2(Globe.gFocalPoint[0].X + Globe.gLeftViewport.Width * 0.8f / Globe.gRatio, Globe.gFocalPoint[0].Y + Globe.gRightViewport.Height / 6 / Globe.gRatio);
 					}
 					Vector2 vCashPos;
 					if (iPlayer % 2 == 0)
@@ -763,7 +763,7 @@ namespace norviNix
 					}
 					else
 					{
-						vCashPos = new Vector2(Globe.gFocalPoint[0].X + Globe.gLeftViewport.Width * 0.6f / Globe.gRatio, Globe.gFocalPoint[0].Y - Globe.gRrightViewport.Height / 2 / Globe.gRatio);
+						vCashPos = new Vector2(Globe.gFocalPoint[0].X + Globe.gLeftViewport.Width * 0.6f / Globe.gRatio, Globe.gFocalPoint[0].Y - Globe.gRightViewport.Height / 2 / Globe.gRatio);
 					}
 
 					pPlayer = Globe.gPlayers[iPlayer];

@@ -36,7 +36,7 @@ namespace norviNix
         /// </summary>
         public static  Viewport        gViewport;
         public static  Viewport        gLeftViewport;
-        public static  Viewport        gRrightViewport;
+        public static  Viewport        gRightViewport;
         public static  ContentManager  gContentManager;
         public static int gPlayerBaseHash;
         public static  CSoundManager   gSoundManager = new CSoundManager();

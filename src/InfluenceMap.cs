@@ -35,7 +35,7 @@ namespace norviNix
         /// Adds fInfluence at the cell and half of it one ring out, halving per ring until it falls
         /// to 0.07 or below, e.g. 1.0 reaches rings of 0.5, 0.25, 0.125 and stops.
         /// </summary>
-        public void GenInfluenc(int x, int y, float fInfluence)
+        public void GenInfluence(int x, int y, float fInfluence)
         {
             //make the temp array
             float[,] temp = new float[Globe.gMapSize, Globe.gMapSize];

@@ -43,7 +43,7 @@ namespace norviNix
                 return false;
             }
 
-            while (Messanger.kMessanger.FetMessage(GetUID(), ref m_Msg))
+            while (Messanger.kMessanger.FetchMessage(GetUID(), ref m_Msg))
             {
                 if (m_Msg.eType == EMessageType.Msg_Mined)
                 {

@@ -223,7 +223,7 @@ namespace norviNix
             }
 
             theSpriteBatch.DrawString(Globe.gFont, sTitle,
-                                        new Vector2(Globe.gFocalPoint[0].X - (Globe.gRrightViewport.Width/2), Globe.gFocalPoint[0].Y),
+                                        new Vector2(Globe.gFocalPoint[0].X - (Globe.gRightViewport.Width/2), Globe.gFocalPoint[0].Y),
                                         Color.WhiteSmoke, 0, new Vector2(0, 0), Globe.gTextSizeMed,
                                         SpriteEffects.None, m_Depth);
             for (int i = 0; i < m_Buttons.Count; i++)

@@ -35,7 +35,7 @@ namespace norviNix
         /// Pops the oldest message for iTo; an empty queue is dropped from the dictionary and
         /// reports false.
         /// </summary>
-        public bool FetMessage(int iTo, ref SMessage msg)
+        public bool FetchMessage(int iTo, ref SMessage msg)
         {
             List<SMessage> list;
             if (m_Messages.TryGetValue(iTo, out list))

@@ -51,7 +51,7 @@ namespace norviNix
         bool m_Burnt; //For fire damage
 
         bool m_Frozen; //For ice damage
-        float m_FrozeTSpeed;
+        float m_SpeedBeforeFreeze;
 
         TimeSpan m_ElementTicker;
 
@@ -270,12 +270,12 @@ namespace norviNix
             {
                 float iX = (m_OldPos.X/Globe.gGridSize);
                 float iY = (m_OldPos.Y/Globe.gGridSize);
-                LevelHolderAndLoader.gInfluenceMap.GenInfluenc((int)iX, (int)iY, -1);
+                LevelHolderAndLoader.gInfluenceMap.GenInfluence((int)iX, (int)iY, -1);
 
 
                 iX = (m_Position.X/Globe.gGridSize); 
                 iY = (m_Position.Y/Globe.gGridSize);             
-                LevelHolderAndLoader.gInfluenceMap.GenInfluenc((int)iX, (int)iY, 1);
+                LevelHolderAndLoader.gInfluenceMap.GenInfluence((int)iX, (int)iY, 1);
 
                 m_OldPos = m_Position;
             }
@@ -387,7 +387,7 @@ namespace norviNix
                     m_Frozen = false;
                     // The speed saved when the freeze began comes back only after the ticker runs
                     // out.
-                    m_Speed = m_FrozeTSpeed;
+                    m_Speed = m_SpeedBeforeFreeze;
                 }
             }
 
@@ -456,7 +456,7 @@ namespace norviNix
 
         void HandleMessages()
         {
-            while (Messanger.kMessanger.FetMessage(GetUID(), ref m_Msg))
+            while (Messanger.kMessanger.FetchMessage(GetUID(), ref m_Msg))
             {
                  if(m_Msg.eType == EMessageType.Msg_Harvest)
                  {
@@ -500,7 +500,7 @@ namespace norviNix
                         // first, not the current speed of 0.
                         if(m_Frozen == false)
                         {
-                            m_FrozeTSpeed = m_Speed;
+                            m_SpeedBeforeFreeze = m_Speed;
                         }
                         m_Frozen = true;
                         m_ElementTicker = m_Msg.tTimeData;
@@ -511,7 +511,7 @@ namespace norviNix
                         {
                             if(m_Frozen == false)
                             {
-                                m_FrozeTSpeed = m_Speed;
+                                m_SpeedBeforeFreeze = m_Speed;
                             }
                             m_Frozen = true;                            
                             m_ElementTicker = m_Msg.tTimeData;                            
