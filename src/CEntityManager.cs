@@ -149,32 +149,32 @@ namespace norviNix
             Vector2 vTileNumber, Color cRenderColour, int iOwner)
         {
             TowerTemplate tempTemplate = (TowerTemplate)GetTemplate(sTemplateName);
-            CEntity newProjectile = new CTowerBase(CEntity.kNextUID, tempTemplate, sName, vPos, fDepth, vTileNumber, cRenderColour, iOwner);
-            m_AddBuffer.Add(newProjectile);
+            CEntity newTower = new CTowerBase(CEntity.kNextUID, tempTemplate, sName, vPos, fDepth, vTileNumber, cRenderColour, iOwner);
+            m_AddBuffer.Add(newTower);
             return CEntity.kNextUID++;        
         }
         public int CreateInfiniteTower(string sTemplateName, string sName, Vector2 vPos, float fDepth,
             Vector2 vTileNumber, Color cRenderColour, int iOwner)
         {
             TowerTemplate tempTemplate = (TowerTemplate)GetTemplate(sTemplateName);
-            CEntity newProjectile = new CInfiniteTower(CEntity.kNextUID, tempTemplate, sName, vPos, fDepth, vTileNumber, cRenderColour, iOwner);
-            m_AddBuffer.Add(newProjectile);
+            CEntity newTower = new CInfiniteTower(CEntity.kNextUID, tempTemplate, sName, vPos, fDepth, vTileNumber, cRenderColour, iOwner);
+            m_AddBuffer.Add(newTower);
             return CEntity.kNextUID++;
         }
         public int CreateMine(string sTemplateName, string sName, Vector2 vPos, float fDepth,
             Vector2 vTileNumber, Color cRenderColour, int iOwner)
         {
             TowerTemplate tempTemplate = (TowerTemplate)GetTemplate(sTemplateName);
-            CEntity newProjectile = new CMine(CEntity.kNextUID, tempTemplate, sName, vPos, fDepth, vTileNumber, cRenderColour, iOwner);
-            m_AddBuffer.Add(newProjectile);
+            CEntity newTower = new CMine(CEntity.kNextUID, tempTemplate, sName, vPos, fDepth, vTileNumber, cRenderColour, iOwner);
+            m_AddBuffer.Add(newTower);
             return CEntity.kNextUID++;
         }
         public int CreateFactory(string sTemplateName, string sName, Vector2 vPos, float fDepth,
             Vector2 vTileNumber, Color cRenderColour, int iOwner)
         {
             TowerTemplate tempTemplate = (TowerTemplate)GetTemplate(sTemplateName);
-            CEntity newProjectile = new CFactory(CEntity.kNextUID, tempTemplate, sName, vPos, fDepth, vTileNumber, cRenderColour, iOwner);
-            m_AddBuffer.Add(newProjectile);
+            CEntity newTower = new CFactory(CEntity.kNextUID, tempTemplate, sName, vPos, fDepth, vTileNumber, cRenderColour, iOwner);
+            m_AddBuffer.Add(newTower);
             return CEntity.kNextUID++;        
         }
         //======================Get Methods==================
@@ -357,13 +357,13 @@ namespace norviNix
                                  string sTexture, float fSize, TimeSpan[] tFireRate, float[] faDamage,
                                  float[] fElementalDamage, float[] faBuildCost, float[] faRange, TimeSpan[] iElementTime, bool bBurns, bool bFreezes)
         {
-            EntityTemplate newProjectileTemplate = new TowerTemplate(sType, sName, sTexture, fSize, tFireRate, faDamage,
+            EntityTemplate newTowerTemplate = new TowerTemplate(sType, sName, sTexture, fSize, tFireRate, faDamage,
                                                                          fElementalDamage, faBuildCost, faRange, iElementTime,bBurns,bFreezes);
             if (!m_Templates.ContainsKey(sName))
             {
-                m_Templates.Add(sName, newProjectileTemplate);
+                m_Templates.Add(sName, newTowerTemplate);
             }
-            return newProjectileTemplate;
+            return newTowerTemplate;
         }
 
         public EntityTemplate GetTemplate(string sName)

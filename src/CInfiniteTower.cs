@@ -153,10 +153,10 @@ namespace norviNix
 
                             }
                             // The direction points from the zombie to the tower.
-                            Vector2 vCT = new Vector2(m_Position.X - m_TargetZombie.GetPosition().X, m_Position.Y - m_TargetZombie.GetPosition().Y);
-                            vCT = Vector2.Normalize(vCT);
+                            Vector2 vRotation = new Vector2(m_Position.X - m_TargetZombie.GetPosition().X, m_Position.Y - m_TargetZombie.GetPosition().Y);
+                            vRotation = Vector2.Normalize(vRotation);
 
-                            Globe.gEntMan.CreateProjectile("PowPow", "PowPow!", m_Position, 0.1f, new Vector2(0, 0), vCT, 
+                            Globe.gEntMan.CreateProjectile("PowPow", "PowPow!", m_Position, 0.1f, new Vector2(0, 0), vRotation, 
                                 GetRot(m_TargetZombie.GetPosition(), m_Position));
 
                             m_Msg.eType = EMessageType.Msg_Hit;

@@ -248,16 +248,16 @@ namespace norviNix
             tSniperFire.SetBurns(true);
             m_Towers.Add(TowerSpritePos.SniperFire, tSniperFire);
 
-            CTowerDetails InfiniteTower = new CTowerDetails("Basic InfiniteTower");
-            InfiniteTower.SetSpritePos(TowerSpritePos.BasicInfiniteTower);
-            InfiniteTower.SetDamage(0.3f, 0.5f, 0f, 0f, 0f);
-            InfiniteTower.SetCost(310f, 600, 0, 0, 0);
-            InfiniteTower.SetRange(m_GridSize + 10, 0, 0, 0, 0);
-            InfiniteTower.SetRateOfFire(TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(0.9f), TimeSpan.FromSeconds(0.8f), TimeSpan.FromSeconds(0.8f), TimeSpan.FromSeconds(0.6f));
+            CTowerDetails tInfiniteTower = new CTowerDetails("Basic InfiniteTower");
+            tInfiniteTower.SetSpritePos(TowerSpritePos.BasicInfiniteTower);
+            tInfiniteTower.SetDamage(0.3f, 0.5f, 0f, 0f, 0f);
+            tInfiniteTower.SetCost(310f, 600, 0, 0, 0);
+            tInfiniteTower.SetRange(m_GridSize + 10, 0, 0, 0, 0);
+            tInfiniteTower.SetRateOfFire(TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(0.9f), TimeSpan.FromSeconds(0.8f), TimeSpan.FromSeconds(0.8f), TimeSpan.FromSeconds(0.6f));
             // This flag sends placement through CreateInfiniteTower, ahead of the type checks in
             // PlaceTower.
-            InfiniteTower.m_InfiniteTower = true;
-            m_Towers.Add(TowerSpritePos.BasicInfiniteTower, InfiniteTower);
+            tInfiniteTower.m_InfiniteTower = true;
+            m_Towers.Add(TowerSpritePos.BasicInfiniteTower, tInfiniteTower);
             
 
             // The template name passed here is m_Name. PlaceTower later passes the same m_Name as
@@ -265,22 +265,22 @@ namespace norviNix
             int i = 0;
             while (i < m_Towers.Count)
             {
-                CTowerDetails tProjectileDetails;
+                CTowerDetails tTowerDetails;
                 if (m_Towers.ElementAt(i).Value != null)
                 {
-                    tProjectileDetails = m_Towers.ElementAt(i).Value;
+                    tTowerDetails = m_Towers.ElementAt(i).Value;
                     Globe.gEntMan.CreateTowerTemplate("Tower",
-                        tProjectileDetails.m_Name,
+                        tTowerDetails.m_Name,
                         "Towers/TowerSheet2",
                         0.7f,
-                        tProjectileDetails.m_RateOfFire,
-                        tProjectileDetails.m_Damage,
-                        tProjectileDetails.m_ElementalDamage,
-                        tProjectileDetails.m_Cost,
-                        tProjectileDetails.m_Range,
-                        tProjectileDetails.m_ElementTime,
-                        tProjectileDetails.GetBurns(),
-                        tProjectileDetails.GetFreezes());
+                        tTowerDetails.m_RateOfFire,
+                        tTowerDetails.m_Damage,
+                        tTowerDetails.m_ElementalDamage,
+                        tTowerDetails.m_Cost,
+                        tTowerDetails.m_Range,
+                        tTowerDetails.m_ElementTime,
+                        tTowerDetails.GetBurns(),
+                        tTowerDetails.GetFreezes());
                 }
                 i++;
             }

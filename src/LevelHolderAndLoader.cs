@@ -105,16 +105,16 @@ namespace norviNix
         /// </summary>
         public bool LoadMap(string sMap, ref int[,] rMap)
         {
-            StreamReader F2 = null;
+            StreamReader sFileTextReader = null;
             try
             {
                 string sPath = Game1.fullPath + @"/Maps/" +sMap+".txt";
-                F2 = new StreamReader(sPath);
+                sFileTextReader = new StreamReader(sPath);
                 // All of the arrays below are sized from this value, so it has to come before
                 // them.
-                Globe.gMapSize = Convert.ToInt32(F2.ReadLine());
+                Globe.gMapSize = Convert.ToInt32(sFileTextReader.ReadLine());
                 rMap = new int[Globe.gMapSize, Globe.gMapSize];
-                string sIn = F2.ReadLine();
+                string sIn = sFileTextReader.ReadLine();
                 gMap = new string[Globe.gMapSize, Globe.gMapSize];
                 gMapNodesUID = new int[Globe.gMapSize * Globe.gMapSize];
                 // The table has N^2 by N^2 entries. For a 20x20 map that is a 400x400 grid of
@@ -160,16 +160,16 @@ namespace norviNix
                     }
                     
                 }
-                F2.Close();
+                sFileTextReader.Close();
 
 
                 //Tran Table
                 sPath = Game1.fullPath + @"/Maps/" + sMap + "TranTable.txt";
 
-                F2 = new StreamReader(sPath);
+                sFileTextReader = new StreamReader(sPath);
                 // The first line of the tran table file is skipped.
-                sIn = F2.ReadLine();
-                sIn = F2.ReadLine();
+                sIn = sFileTextReader.ReadLine();
+                sIn = sFileTextReader.ReadLine();
                 iElementCounter = -1;
                 iLineCount = 0;
                 foreach (char c in sIn)
@@ -198,7 +198,7 @@ namespace norviNix
                     }
 
                 }
-                F2.Close();
+                sFileTextReader.Close();
 
                
 
@@ -215,9 +215,9 @@ namespace norviNix
             finally
             {
                 // Also closes a file whose reading threw.
-                if (F2 != null)
+                if (sFileTextReader != null)
                 {
-                    F2.Close();
+                    sFileTextReader.Close();
                 }
             }
 
