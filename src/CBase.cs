@@ -36,10 +36,8 @@ namespace norviNix
 
         public string GetWaveAndExtraHP()
         {
-            string s = "Enemy Resources: " + m_Resource + "\nCurrent Wave: " + CMainGame.gWave + "\nHp Bonus: " +
+            return "Enemy Resources: " + m_Resource + "\nCurrent Wave: " + CMainGame.gWave + "\nHp Bonus: " +
                 m_ZombieExtraHP.ToString() + "\n" + m_UnitToSpawn.ToString() + " * Zombies Next" ;
-
-            return s;
         }
 
         public bool GetBeginWave()
@@ -156,7 +154,7 @@ namespace norviNix
                                 // forever; hitting the cap clears the path.
                                 if (m_Path.Count < 200)
                                 {
-                                    int newUID = (int)LevelHolderAndLoader.gMapNodesUID[iStart];
+                                    int newUID = LevelHolderAndLoader.gMapNodesUID[iStart];
                                     CNode tCnode = (CNode)Globe.gEntMan.GetEnt(newUID);
                                     m_Path.Add(tCnode.GetPosition());
                                 }
@@ -288,8 +286,7 @@ namespace norviNix
                     // ends the wave.
                     if (m_WaveCount < m_UnitToSpawn)
                     {
-                        eZombieTypes eZombieType = eZombieTypes.Basic;
-                        eZombieType = Globe.gBlackBoard.GetMostHits();
+                        eZombieTypes eZombieType = Globe.gBlackBoard.GetMostHits();
 
                         // 75% of spawns use the type the blackboard reports as hit most; the rest
                         // are random from the first four templates after wave 5, or basic before
@@ -359,12 +356,10 @@ namespace norviNix
             //This solves the issue of this entity sending messages while the zombie is removed
             foreach (int iUID in m_IdelList)
             {
-                int newUID = iUID;
-
-                if (Globe.gEntMan.GetEnt(newUID) != null)
+                if (Globe.gEntMan.GetEnt(iUID) != null)
                 {
-                    SendUnitToHarvest(newUID);
-                    m_IdelRemove.Add(newUID);
+                    SendUnitToHarvest(iUID);
+                    m_IdelRemove.Add(iUID);
                 }
             }
 
@@ -372,8 +367,7 @@ namespace norviNix
             // being enumerated.
             foreach (int iUID in m_IdelRemove)
             {
-                int newUID = iUID;
-                m_IdelList.Remove(newUID);
+                m_IdelList.Remove(iUID);
             }
             m_IdelRemove.Clear();
 

@@ -64,9 +64,7 @@ namespace norviNix
             }
             else
             {
-                int sDebug = m_ZombieHitBlackBoard[eKey];
                 m_ZombieHitBlackBoard[eKey] = m_ZombieHitBlackBoard[eKey] + iData;
-                sDebug = m_ZombieHitBlackBoard[eKey];
             }
             // Prunes the resource map, not the hit map, so hit totals persist until removed or
             // cleared.

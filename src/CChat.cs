@@ -59,7 +59,7 @@ namespace norviNix
             {
                 if (m_Messages != null && m_Messages[m_CurrentMessage] != null && m_Messages[m_CurrentMessage].Length > 0)
                 {
-                    theSpriteBatch.Draw(m_Background, pos, null, Color.Wheat, 0, new Vector2((float)m_Background.Width * 0.5f, 0), new Vector2(3 / Globe.gRatio, 1.5f / Globe.gRatio), SpriteEffects.FlipVertically, 0.9f);
+                    theSpriteBatch.Draw(m_Background, pos, null, Color.Wheat, 0, new Vector2(m_Background.Width * 0.5f, 0), new Vector2(3 / Globe.gRatio, 1.5f / Globe.gRatio), SpriteEffects.FlipVertically, 0.9f);
                     // The origin shifts the text left and down relative to the box centre, so it
                     // lines up inside the flipped background.
                     theSpriteBatch.DrawString(Globe.gFont, m_Messages[m_CurrentMessage], pos, Color.Orange, 0, new Vector2(m_Background.Width + 45 + 40, -10), 0.8f / Globe.gRatio, SpriteEffects.None, 1);

@@ -36,15 +36,11 @@ namespace norviNix
 
         public void SetupPossibleAttacks()
         {
-            Attack test;
-
             foreach (string s in PossibleAttacks)
             {
-                test = new Attack();
-                // The new Attack is thrown away and replaced by the shared table entry, so all
-                // templates hold the same instance. An unknown name throws KeyNotFoundException.
-                test = CritterHolder.AttackTable[s];
-                TemplateAttacks.Add(test);
+                // Every template holds the shared table entry, the same instance. An unknown name
+                // throws KeyNotFoundException.
+                TemplateAttacks.Add(CritterHolder.AttackTable[s]);
             }
         }
     }

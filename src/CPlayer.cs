@@ -288,11 +288,9 @@ namespace norviNix
 
         static float Distance(Vector2 vPos1, Vector2 vPos2)
         {
-            float f1 = vPos1.X - vPos2.X;
-            float f2 = vPos1.Y - vPos2.Y;
-            float f3 = f1 * f1 + f2 * f2;
-            f3 = (float)Math.Sqrt(f3);
-            return f3;
+            float xx = vPos1.X - vPos2.X;
+            float yy = vPos1.Y - vPos2.Y;
+            return (float)Math.Sqrt(xx * xx + yy * yy);
         }
 
         /// <summary>
@@ -444,7 +442,7 @@ namespace norviNix
                                     GetUID());                          // iPlayerControl - player that owns this tower
                             m_Cash -= tDetails.m_Cost[0];
                             tNode.SetOcupied(true);
-                            Globe.gSoundManager.GetSound(Globe.Sounds.PlaceTower.ToString()).Play(Globe.gVolume * 1, 0f, 0f);
+                            Globe.gSoundManager.GetSound(Globe.Sounds.PlaceTower.ToString()).Play(Globe.gVolume, 0f, 0f);
                         }
                         m_TowerUIDs.Add(uid);
                         return true;

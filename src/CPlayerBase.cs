@@ -79,10 +79,8 @@ namespace norviNix
         /// </summary>
         private void UseTranTable()
         {
-            int iFrom = -1;
-            iFrom = Globe.Hash(m_Position);
-            int iTo = -1;
-            iTo = Globe.Hash(m_TargetPos);
+            int iFrom = Globe.Hash(m_Position);
+            int iTo = Globe.Hash(m_TargetPos);
 
             m_Path.Clear();
             if (LevelHolderAndLoader.gMapTranTable != null)
@@ -142,7 +140,7 @@ namespace norviNix
                     // second value.
                     if (keytemp.GetResourceCount() < 10)
                     {
-                        Globe.gBlackBoard.AddToResourceBlackBoard(POI, new Vector2((float)-keytemp.GetResourceCount(), Globe.Distance(keytemp.GetPosition(), m_Position)));
+                        Globe.gBlackBoard.AddToResourceBlackBoard(POI, new Vector2(-keytemp.GetResourceCount(), Globe.Distance(keytemp.GetPosition(), m_Position)));
                     }
                     else
                     {

@@ -62,8 +62,7 @@ namespace norviNix
 
         protected float DotProduct(Vector2 v1, Vector2 v2)
         {
-            float J = v1.X * v2.X + v1.Y * v2.Y;
-            return J;
+            return v1.X * v2.X + v1.Y * v2.Y;
         }
 
         /// <summary>
@@ -74,8 +73,7 @@ namespace norviNix
             double x = v1.X - v2.X;
             double y = v1.Y - v2.Y;
 
-            double b = Math.Atan2(y,x);
-            return (float)b;
+            return (float)Math.Atan2(y,x);
         }
 
         /// <summary>

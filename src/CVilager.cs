@@ -59,10 +59,8 @@ namespace norviNix
         }
         protected void UseTranTable()
         {
-            int iFrom = -1;
-            iFrom = Globe.Hash(m_Position);
-            int iTo = -1;
-            iTo = Globe.Hash(m_TargetPos);
+            int iFrom = Globe.Hash(m_Position);
+            int iTo = Globe.Hash(m_TargetPos);
 
             m_Path.Clear();
             if (LevelHolderAndLoader.gMapTranTable != null)
@@ -138,17 +136,15 @@ namespace norviNix
             float dx = m_Position.X - m_TargetPos.X;
             float dy = m_Position.Y - m_TargetPos.Y;
             float dist = dx * dx + dy * dy;
-            dist = (float)Math.Sqrt((double)dist);
+            dist = (float)Math.Sqrt(dist);
 
             dx = m_Position.X - m_TargetPos.X;
             dy = m_Position.Y - m_TargetPos.Y;
             dx /= dist;
             dy /= dist;
-            float rot;
             // When the position equals the target, dist is 0 and the division gives NaN, which
             // Atan2 turns into a NaN rotation.
-            rot = (float)Math.Atan2(-dx, dy);
-            m_Rotation = rot;
+            m_Rotation = (float)Math.Atan2(-dx, dy);
 
             
             if (m_Path.Count > 0)
@@ -159,7 +155,7 @@ namespace norviNix
                 newDir.X = m_Position.X - m_TargetPos.X;
                 newDir.Y = m_Position.Y - m_TargetPos.Y;
                 dist = newDir.X * newDir.X + newDir.Y * newDir.Y;
-                dist = (float)Math.Sqrt((double)dist);
+                dist = (float)Math.Sqrt(dist);
                 newDir.X = newDir.X / dist;
                 newDir.Y = newDir.Y / dist;
 
@@ -199,7 +195,7 @@ namespace norviNix
                     tMsg.iFrom = GetUID();
 
                     Messanger.kMessanger.SendMessage(m_Msg.iData, tMsg);
-                    m_Health = (float)0;
+                    m_Health = 0;
                 }
             }
         }
@@ -224,14 +220,14 @@ namespace norviNix
                             float oDistance = Globe.Distance(Unit.GetPosition(), m_Position);
                             if (oDistance < Globe.gGridSize * 0.5f)
                             {
-                                m_Health = (float)0;
+                                m_Health = 0;
                             }
                         }
                     }
                 }
             }
 
-            if (m_Health <= (float)0)
+            if (m_Health <= 0)
             {
                 // Returning false tells the caller this entity is dead.
                 return false;

@@ -67,7 +67,6 @@ namespace norviNix
 
                 var fullPath = Game1.fullPath + ("/Critters");
                 DirectoryInfo thisDir = new DirectoryInfo(fullPath);
-                int length = thisDir.GetFiles().Length;
                 int count = 1;
 
                 foreach (System.IO.FileInfo file in thisDir.GetFiles())

@@ -298,9 +298,7 @@ namespace norviNix
             float xx = vPos1.X - vPos2.X;
             float yy = vPos1.Y - vPos2.Y;
 
-            float DistSQRED = xx * xx + yy * yy;
-            DistSQRED = (float)Math.Sqrt((double)DistSQRED);
-            return DistSQRED;
+            return (float)Math.Sqrt(xx * xx + yy * yy);
         }
         
   

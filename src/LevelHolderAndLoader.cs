@@ -60,17 +60,15 @@ namespace norviNix
 		 	 case "POI":
 		 	 {
 		 	 	rMap[iX,iY] = 2;
-				 	 	int iResourceID = Globe.gEntMan.CreateNode("Node", "Node: " + iHash, vPos,
+				 	 	gMapNodesUID[iHash] = Globe.gEntMan.CreateNode("Node", "Node: " + iHash, vPos,
                                0.1f, new Vector2(0, 0), true);
-				gMapNodesUID[iHash] = iResourceID;
 		 	             break;
 		 	 }
                         case "AIBase":
                             {
                                 rMap[iX, iY] = 3;
-								int iBaseID = Globe.gEntMan.CreateNode("Node", "Node: " + iHash, vPos,
+								gMapNodesUID[iHash] = Globe.gEntMan.CreateNode("Node", "Node: " + iHash, vPos,
                                                             0.1f, new Vector2(0, 0), true);
-								gMapNodesUID[iHash] =iBaseID;
                                 break;
                             }
                         case "PlayerBase":
@@ -192,8 +190,7 @@ namespace norviNix
                         }
                         // A non-numeric token throws FormatException, and the catch clause does
                         // not handle it; the finally clause still closes the file.
-                        int isWord = Convert.ToInt32(sWord);
-                        gMapTranTable[iLineCount, iElementCounter] = isWord;
+                        gMapTranTable[iLineCount, iElementCounter] = Convert.ToInt32(sWord);
                         sWord = "";
                     }
 

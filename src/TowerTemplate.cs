@@ -86,13 +86,8 @@ namespace norviNix
         {
 
             m_Range = faRange;
-            m_ElementTime = new TimeSpan[5];
-            // Replaces the five-slot array made on the line before, so the stored length is
-            // whatever the caller passed.
             m_ElementTime = iElementTime;
-            m_ElementalDamage = new float[5];
             m_ElementalDamage = fElementalDamage;
-            m_Damage = new float[5];
             m_Damage = faDamage;
             m_BuildCost = faBuildCost;
             m_FireRate = tFireRate;
