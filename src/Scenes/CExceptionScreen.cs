@@ -17,8 +17,8 @@ namespace norviNix.Scenes
 
         GamePadState m_LastGamePadState;
 
-        Color[] m_Colours = new Color[10];
-        float[] m_RandomRot = new float[10];
+        Color[] m_Colours = new Color[kRandyCount];
+        float[] m_RandomRot = new float[kRandyCount];
         /// <summary>
         /// Next(0,9) gives 0 to 8, so index 9 is never picked.
         /// </summary>
