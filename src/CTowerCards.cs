@@ -23,9 +23,8 @@ namespace norviNix
         List<string> m_CardString;
 
         /// <summary>
-        /// Each card's texture is loaded before its text is read, so a text file that fails to open
-        /// leaves m_Cards one entry longer than m_CardString and shifts every later description
-        /// onto the wrong card.
+        /// Each card's texture is loaded before its text is read; a text file that fails to open
+        /// puts its error message in the text's place, so every description stays on its card.
         /// </summary>
         public void LoadDetails()
         {
