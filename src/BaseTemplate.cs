@@ -137,104 +137,104 @@ namespace norviNix
             m_Zombies = new List<UnitDetails>();
 
             // basic zombies
-            UnitDetails m_Data;
+            UnitDetails tDetails;
 
             // Each type gets a new instance, because the list holds references and reusing one
             // object would leave every entry the same.
-            m_Data = new UnitDetails();
-            m_Data.SetZombieType(eZombieTypes.Basic);
-            m_Data.SetName("BasicZombie");
-            m_Data.SetBuildCost(25.0f);
-            m_Data.SetSize(0.7f);
-            m_Data.SetHealth(2f);
-            m_Data.SetSpeed(1.5f);
-            m_Data.SetLootDrop(20.0f);
-            m_Data.SetResistance(0.0f);
+            tDetails = new UnitDetails();
+            tDetails.SetZombieType(eZombieTypes.Basic);
+            tDetails.SetName("BasicZombie");
+            tDetails.SetBuildCost(25.0f);
+            tDetails.SetSize(0.7f);
+            tDetails.SetHealth(2f);
+            tDetails.SetSpeed(1.5f);
+            tDetails.SetLootDrop(20.0f);
+            tDetails.SetResistance(0.0f);
             // The X offset is the sprite sheet column and must match the order of the list; Y
             // takes the current skin row when the constructor runs, so a skin changed later does
             // not reach these offsets.
-            m_Data.SetTextureOfset(new Vector2(0, Globe.gEnemyType));
-            m_Zombies.Add(m_Data);
+            tDetails.SetTextureOfset(new Vector2(0, Globe.gEnemyType));
+            m_Zombies.Add(tDetails);
 
             // basic fast zombies
-            m_Data = new UnitDetails();
-            m_Data.SetZombieType(eZombieTypes.BasicFast);
-            m_Data.SetName("BasicFast");
-            m_Data.SetBuildCost(20.0f);
-            m_Data.SetSize(0.5f);
-            m_Data.SetHealth(1f);
-            m_Data.SetSpeed(18.5f);
-            m_Data.SetLootDrop(10.0f);
-            m_Data.SetResistance(0.0f);
-            m_Data.SetTextureOfset(new Vector2(1, Globe.gEnemyType));
-            m_Zombies.Add(m_Data);
+            tDetails = new UnitDetails();
+            tDetails.SetZombieType(eZombieTypes.BasicFast);
+            tDetails.SetName("BasicFast");
+            tDetails.SetBuildCost(20.0f);
+            tDetails.SetSize(0.5f);
+            tDetails.SetHealth(1f);
+            tDetails.SetSpeed(18.5f);
+            tDetails.SetLootDrop(10.0f);
+            tDetails.SetResistance(0.0f);
+            tDetails.SetTextureOfset(new Vector2(1, Globe.gEnemyType));
+            m_Zombies.Add(tDetails);
 
             // slow zombies
-            m_Data = new UnitDetails();
-            m_Data.SetZombieType(eZombieTypes.BasicSlow);
-            m_Data.SetName("BasicSlow");
-            m_Data.SetBuildCost(100.0f);
-            m_Data.SetSize(0.8f);
-            m_Data.SetHealth(10f);
-            m_Data.SetSpeed(0.1f);
-            m_Data.SetLootDrop(30.0f);
-            m_Data.SetResistance(0.0f);
-            m_Data.SetTextureOfset(new Vector2(2, Globe.gEnemyType));
-            m_Zombies.Add(m_Data);
+            tDetails = new UnitDetails();
+            tDetails.SetZombieType(eZombieTypes.BasicSlow);
+            tDetails.SetName("BasicSlow");
+            tDetails.SetBuildCost(100.0f);
+            tDetails.SetSize(0.8f);
+            tDetails.SetHealth(10f);
+            tDetails.SetSpeed(0.1f);
+            tDetails.SetLootDrop(30.0f);
+            tDetails.SetResistance(0.0f);
+            tDetails.SetTextureOfset(new Vector2(2, Globe.gEnemyType));
+            m_Zombies.Add(tDetails);
 
             // super zombie
-            m_Data = new UnitDetails();
-            m_Data.SetZombieType(eZombieTypes.BasicSuper);
-            m_Data.SetName("BasicSuper");
-            m_Data.SetBuildCost(300.0f);
-            m_Data.SetSize(1.0f);
-            m_Data.SetHealth(20f);
-            m_Data.SetSpeed(0.3f);
-            m_Data.SetLootDrop(35.0f);
-            m_Data.SetResistance(0.0f);
-            m_Data.SetTextureOfset(new Vector2(3, Globe.gEnemyType));
-            m_Zombies.Add(m_Data);
+            tDetails = new UnitDetails();
+            tDetails.SetZombieType(eZombieTypes.BasicSuper);
+            tDetails.SetName("BasicSuper");
+            tDetails.SetBuildCost(300.0f);
+            tDetails.SetSize(1.0f);
+            tDetails.SetHealth(20f);
+            tDetails.SetSpeed(0.3f);
+            tDetails.SetLootDrop(35.0f);
+            tDetails.SetResistance(0.0f);
+            tDetails.SetTextureOfset(new Vector2(3, Globe.gEnemyType));
+            m_Zombies.Add(tDetails);
 
             // low resistance zombie
-            m_Data = new UnitDetails();
-            m_Data.SetZombieType(eZombieTypes.ResistanceLow);
-            m_Data.SetName("ResistanceLow");
-            m_Data.SetBuildCost(500.0f);
-            m_Data.SetSize(1.0f);
-            m_Data.SetHealth(10f);
-            m_Data.SetSpeed(0.5f);
-            m_Data.SetLootDrop(10.0f);
+            tDetails = new UnitDetails();
+            tDetails.SetZombieType(eZombieTypes.ResistanceLow);
+            tDetails.SetName("ResistanceLow");
+            tDetails.SetBuildCost(500.0f);
+            tDetails.SetSize(1.0f);
+            tDetails.SetHealth(10f);
+            tDetails.SetSpeed(0.5f);
+            tDetails.SetLootDrop(10.0f);
             // Resistance is 0 for the basic types and rises through 20, 40 and 70 for the
             // resistant ones.
-            m_Data.SetResistance(20.0f);
-            m_Data.SetTextureOfset(new Vector2(4, Globe.gEnemyType));
-            m_Zombies.Add(m_Data);
+            tDetails.SetResistance(20.0f);
+            tDetails.SetTextureOfset(new Vector2(4, Globe.gEnemyType));
+            m_Zombies.Add(tDetails);
 
             // meduim resistance zombie
-            m_Data = new UnitDetails();
-            m_Data.SetZombieType(eZombieTypes.ResistanceMed);
-            m_Data.SetName("ResistanceMed");
-            m_Data.SetBuildCost(750.0f);
-            m_Data.SetSize(1.0f);
-            m_Data.SetHealth(10f);
-            m_Data.SetSpeed(0.5f);
-            m_Data.SetLootDrop(30.0f);
-            m_Data.SetResistance(40.0f);
-            m_Data.SetTextureOfset(new Vector2(5, Globe.gEnemyType));
-            m_Zombies.Add(m_Data);
+            tDetails = new UnitDetails();
+            tDetails.SetZombieType(eZombieTypes.ResistanceMed);
+            tDetails.SetName("ResistanceMed");
+            tDetails.SetBuildCost(750.0f);
+            tDetails.SetSize(1.0f);
+            tDetails.SetHealth(10f);
+            tDetails.SetSpeed(0.5f);
+            tDetails.SetLootDrop(30.0f);
+            tDetails.SetResistance(40.0f);
+            tDetails.SetTextureOfset(new Vector2(5, Globe.gEnemyType));
+            m_Zombies.Add(tDetails);
 
             // high resistance zombie
-            m_Data = new UnitDetails();
-            m_Data.SetZombieType(eZombieTypes.ResistanceHigh);
-            m_Data.SetName("ResistanceHigh");
-            m_Data.SetBuildCost(1200.0f);
-            m_Data.SetSize(1.0f);
-            m_Data.SetHealth(10f);
-            m_Data.SetSpeed(0.5f);
-            m_Data.SetLootDrop(120.0f);
-            m_Data.SetResistance(70.0f);
-            m_Data.SetTextureOfset(new Vector2(6, Globe.gEnemyType));
-            m_Zombies.Add(m_Data);
+            tDetails = new UnitDetails();
+            tDetails.SetZombieType(eZombieTypes.ResistanceHigh);
+            tDetails.SetName("ResistanceHigh");
+            tDetails.SetBuildCost(1200.0f);
+            tDetails.SetSize(1.0f);
+            tDetails.SetHealth(10f);
+            tDetails.SetSpeed(0.5f);
+            tDetails.SetLootDrop(120.0f);
+            tDetails.SetResistance(70.0f);
+            tDetails.SetTextureOfset(new Vector2(6, Globe.gEnemyType));
+            m_Zombies.Add(tDetails);
 
            
             // Templates are registered in list order with the name, size, health, speed, loot,
