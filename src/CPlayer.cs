@@ -286,13 +286,6 @@ namespace norviNix
             }
         }
 
-        static float Distance(Vector2 vPos1, Vector2 vPos2)
-        {
-            float xx = vPos1.X - vPos2.X;
-            float yy = vPos1.Y - vPos2.Y;
-            return (float)Math.Sqrt(xx * xx + yy * yy);
-        }
-
         /// <summary>
         /// The speed per frame equals direction (-1, 0 or 1) times m_Speed.
         /// </summary>
